@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PopupCancel : MonoBehaviour
+{
+        public BasicPopup popController;
+
+        public void OnClick()
+        {
+                popController.OnClickClose(gameObject);
+        }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PopupConfirm : MonoBehaviour
+{
+        public BasicPopup popController;
+
+        public void OnClick()
+        {
+                popController.OnClickConfirm(gameObject);
+        }
+}

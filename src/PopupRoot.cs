@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PopupRoot : MonoBehaviour
+{
+        /// <summary>
+        /// A list of popups to preload.
+        /// </summary>
+        public BasicPopup[] preloadPopupList;
+}
