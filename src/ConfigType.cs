@@ -1,0 +1,16 @@
+public enum ConfigType
+{
+	Game,
+	Level,
+	EnvUnit,
+	ArmyUnit,
+	SpecialAttack,
+	Item,
+	Dungeon,
+	Package,
+	Gift,
+	Popup,
+	Tutorial,
+	Storyboard,
+	Achievement,
+}

@@ -1,0 +1,4 @@
+public interface IConfiguration
+{
+	void LoadDefinitions();
+}

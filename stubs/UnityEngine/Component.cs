@@ -1,0 +1,213 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: the component side of the engine, with coroutines and Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		[NonSerialized] internal GameObject owner;
+
+		public GameObject gameObject
+		{
+			get { return owner; }
+			internal set { owner = value; }
+		}
+
+		public Transform transform { get { return owner.transform; } }
+
+		public override string name
+		{
+			get { return owner.name; }
+			set { owner.name = value; }
+		}
+
+		public string tag
+		{
+			get { return owner.tag; }
+			set { owner.tag = value; }
+		}
+
+		public Collider collider { get { return owner.collider; } }
+		public Renderer renderer { get { return owner.renderer; } }
+		public Camera camera { get { return owner.camera; } }
+		public AudioSource audio { get { return owner.audio; } }
+
+		public T GetComponent<T>() { return owner.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return owner.GetComponent(type); }
+		public Component GetComponent(string type) { return owner.GetComponent(type); }
+		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
+		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
+		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
+		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
+		public void BroadcastMessage(string methodName, object value) { owner.BroadcastMessage(methodName, value); }
+	}
+
+	public class Behaviour : Component
+	{
+		bool isEnabled = true;
+		[NonSerialized] internal bool awoken;
+		[NonSerialized] internal bool live;
+
+		public bool enabled
+		{
+			get { return isEnabled; }
+			set
+			{
+				isEnabled = value;
+				if (owner != null) EngineLoop.Sync(owner);
+			}
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool started;
+		[NonSerialized] internal List<Coroutine> coroutines = new List<Coroutine>();
+		[NonSerialized] internal List<Invocation> invocations = new List<Invocation>();
+
+		public bool useGUILayout = true;
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			Coroutine c = new Coroutine(routine);
+			c.Advance(0f);
+			if (!c.finished) coroutines.Add(c);
+			return c;
+		}
+
+		public Coroutine StartCoroutine(string methodName)
+		{
+			return StartCoroutine((IEnumerator)EngineLoop.Call(this, methodName, null));
+		}
+
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine c in coroutines) c.finished = true;
+			coroutines.Clear();
+		}
+
+		public void Invoke(string methodName, float time)
+		{
+			invocations.Add(new Invocation(methodName, time, -1f));
+		}
+
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			invocations.Add(new Invocation(methodName, time, repeatRate));
+		}
+
+		public void CancelInvoke()
+		{
+			invocations.Clear();
+		}
+
+		public void CancelInvoke(string methodName)
+		{
+			invocations.RemoveAll(i => i.method == methodName);
+		}
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+
+	internal class Invocation
+	{
+		public string method;
+		public float time;
+		public float repeat;
+
+		public Invocation(string method, float time, float repeat)
+		{
+			this.method = method;
+			this.time = time;
+			this.repeat = repeat;
+		}
+	}
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		float wait;
+		Coroutine waitFor;
+		internal bool finished;
+
+		internal Coroutine(IEnumerator routine)
+		{
+			if (routine == null) finished = true;
+			else stack.Push(routine);
+		}
+
+		// Runs the routine until its next yield, once a wait has run out.
+		internal void Advance(float dt)
+		{
+			if (waitFor != null)
+			{
+				if (!waitFor.finished) return;
+				waitFor = null;
+			}
+			if (wait > 0f)
+			{
+				wait -= dt;
+				if (wait > 0f) return;
+			}
+			while (stack.Count > 0 && !finished)
+			{
+				IEnumerator top = stack.Peek();
+				if (!top.MoveNext())
+				{
+					stack.Pop();
+					continue;
+				}
+				object current = top.Current;
+				if (current is WaitForSeconds)
+				{
+					wait = ((WaitForSeconds)current).seconds;
+					return;
+				}
+				if (current is Coroutine)
+				{
+					waitFor = (Coroutine)current;
+					if (waitFor.finished) { waitFor = null; continue; }
+					return;
+				}
+				if (current is IEnumerator)
+				{
+					stack.Push((IEnumerator)current);
+					continue;
+				}
+				return;
+			}
+			finished = true;
+		}
+	}
+
+	public class YieldInstruction
+	{
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+
+		public WaitForSeconds(float seconds)
+		{
+			this.seconds = seconds;
+		}
+	}
+
+	public sealed class WaitForEndOfFrame : YieldInstruction
+	{
+	}
+
+	public sealed class WaitForFixedUpdate : YieldInstruction
+	{
+	}
+}

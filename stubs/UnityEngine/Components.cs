@@ -1,0 +1,115 @@
+// Stand-in for UnityEngine's assets and built-in components: TextAsset, AudioClip, Camera, AudioSource, Collider, Renderer, Material; they hold values and draw or play nothing.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		public TextAsset() : this("")
+		{
+		}
+
+		public TextAsset(string text)
+		{
+			this.text = text;
+		}
+
+		public string text { get; private set; }
+	}
+
+	public class AudioClip : Object
+	{
+		public float length;
+	}
+
+	public class Material : Object
+	{
+		public Color color = Color.white;
+	}
+
+	public class Camera : Behaviour
+	{
+		public float orthographicSize = 1f;
+		public float depth;
+		public int cullingMask = -1;
+
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject go in EngineLoop.objects.ToArray())
+				{
+					Camera c = go.GetComponent<Camera>();
+					if (c != null && c.live && go.tag == "MainCamera") return c;
+				}
+				return null;
+			}
+		}
+
+		public static Camera mainCamera { get { return main; } }
+
+		public Vector3 WorldToScreenPoint(Vector3 position) { return position - transform.position; }
+		public Vector3 ScreenToWorldPoint(Vector3 position) { return position + transform.position; }
+		public Vector3 WorldToViewportPoint(Vector3 position) { Vector3 p = WorldToScreenPoint(position); return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
+		public Vector3 ViewportToWorldPoint(Vector3 position) { return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z)); }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool loop;
+		public bool mute;
+
+		public bool isPlaying { get; private set; }
+
+		public void Play() { isPlaying = clip != null; }
+		public void Stop() { isPlaying = false; }
+		public void PlayOneShot(AudioClip clip) { }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material = new Material();
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public RequireComponent(Type type) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public AddComponentMenu(string menuName) { }
+	}
+
+	// Unity's immediate-mode GUI: holds its colour, draws nothing, no button is ever pressed.
+	public static class GUI
+	{
+		public static Color color = Color.white;
+
+		public static bool Button(Rect position, string text) { return false; }
+		public static void Label(Rect position, string text) { }
+		public static void Box(Rect position, string text) { }
+	}
+}

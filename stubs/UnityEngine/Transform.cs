@@ -1,0 +1,127 @@
+// Stand-in for UnityEngine.Transform: the hierarchy and translation-only positions (world = parent's world + local).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		[NonSerialized] Transform parentTransform;
+		[NonSerialized] internal List<Transform> children = new List<Transform>();
+
+		public Vector3 localPosition;
+		public Vector3 localScale = Vector3.one;
+		public Quaternion localRotation = Quaternion.identity;
+
+		public Transform parent
+		{
+			get { return parentTransform; }
+			set
+			{
+				SetParentRaw(value);
+				EngineLoop.Sync(gameObject);
+			}
+		}
+
+		internal void SetParentRaw(Transform value)
+		{
+			if (parentTransform != null) parentTransform.children.Remove(this);
+			parentTransform = value;
+			if (value != null) value.children.Add(this);
+		}
+
+		public Vector3 position
+		{
+			get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
+			set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
+		}
+
+		public Quaternion rotation
+		{
+			get { return localRotation; }
+			set { localRotation = value; }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return localRotation.eulerAngles; }
+			set { localRotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 localEulerAngles
+		{
+			get { return localRotation.eulerAngles; }
+			set { localRotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 lossyScale
+		{
+			get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
+		}
+
+		public Transform root
+		{
+			get { return parentTransform == null ? this : parentTransform.root; }
+		}
+
+		public int childCount { get { return children.Count; } }
+
+		public Transform GetChild(int index)
+		{
+			return children[index];
+		}
+
+		public Transform Find(string name)
+		{
+			Transform current = this;
+			foreach (string part in name.Split('/'))
+			{
+				Transform next = null;
+				foreach (Transform child in current.children)
+				{
+					if (child.name == part) { next = child; break; }
+				}
+				if (next == null) return null;
+				current = next;
+			}
+			return current;
+		}
+
+		public Transform FindChild(string name)
+		{
+			return Find(name);
+		}
+
+		public bool IsChildOf(Transform other)
+		{
+			for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
+			return false;
+		}
+
+		public Vector3 InverseTransformPoint(Vector3 point)
+		{
+			return point - position;
+		}
+
+		public Vector3 TransformPoint(Vector3 point)
+		{
+			return point + position;
+		}
+
+		public void Translate(Vector3 translation)
+		{
+			localPosition += translation;
+		}
+
+		public void DetachChildren()
+		{
+			foreach (Transform child in children.ToArray()) child.parent = null;
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return children.ToArray().GetEnumerator();
+		}
+	}
+}
