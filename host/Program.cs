@@ -8,6 +8,10 @@ public static class Program
 	{
 		int frameLimit = args.Length > 0 ? int.Parse(args[0]) : 600;
 		Application.platform = RuntimePlatform.Android;
+		Screen.width = 800;
+		Screen.height = 480;
+		Screen.dpi = 240f;
+		InitScene.Register();
 		Application.LoadLevel("InitScene");
 		int frame = 0;
 		while (frame < frameLimit && !Application.quitRequested)
@@ -15,7 +19,7 @@ public static class Program
 			EngineLoop.Step(1f / 30f);
 			frame++;
 		}
-		Console.WriteLine("Stopped after " + frame + " frames in " + Application.loadedLevelName);
+		Console.WriteLine("Stopped after " + frame + " frames in " + Application.loadedLevelName + (Application.quitRequested ? ": the game asked to quit" : ""));
 		return 0;
 	}
 }

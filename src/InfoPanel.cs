@@ -47,7 +47,7 @@ public class InfoPanel : MonoBehaviour {
 			levelDef = Manager.LevelConfig.GetLevel(Manager.DungeonConfig.GetStageLevel(currentProfile.CurrentDungeon, currentProfile.CurrentStage));
 		
 		//Check gameMode to hide mapBackground
-		if(Manager.UserProfileManager.GetSelectedProfile().GameMode == GameMode.Story)
+		if(Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE)
 		{
 			mapBackGround.enabled = false;
 		}

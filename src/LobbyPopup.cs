@@ -8,7 +8,7 @@ public class LobbyPopup : BasicPopup {
 	protected UILabel	countDownMessage;
 	
 	private const float	COUNT_DOWN_LIMIT = 60f;
-	private float		countDownLimit = 0;
+	private float		countDownLimit = COUNT_DOWN_LIMIT;
 	private bool		isCompleteCountDown = false;
 	
 	public delegate void TimesUpHandler();

@@ -161,14 +161,14 @@ public class PausePopup : BasicPopup
         bool pressWin;
         public void OnGUI2()
         {
-                if (Manager.UserProfileManager.GetSelectedProfile().GameMode == Definitions.GameStage.Tutorial)
+                if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.Tutorial)
                 {
                         GUI.color = new Color(0, 0, 0, 0);
                         if (GUI.Button(new Rect(Screen.width - 100, Screen.height / 2 - 50, 100, 100), "Win"))
                         {
                                 pressWin = true;
                                 LevelManager levelManager = GameObject.Find("GameCore").GetComponent<LevelManager>();
-                                levelManager.ProcessGameEnd(Definitions.PlayerWinLose.Win);
+                                levelManager.ProcessGameEnd(PlayerWinLose.Win);
                         }
 
                         if (pressWin)

@@ -6,6 +6,6 @@ public class PopupCancel : MonoBehaviour
 
         public void OnClick()
         {
-                popController.OnClickClose(gameObject);
+                popController.OnClickCancel(gameObject);
         }
 }

@@ -4,7 +4,7 @@ public class PopupClose : MonoBehaviour
 {
         public BasicPopup popController;
 
-        public void Onclick()
+        public void OnClick()
         {
                 popController.OnClickClose(gameObject);
         }

@@ -82,9 +82,9 @@ public class ResultPopup : BasicPopup
         private PlayerWinLose winLose;
 
 
-        public override Definitions.PopupType GetPopupType()
+        public override PopupType GetPopupType()
         {
-                return Definitions.PopupType.Result;
+                return PopupType.Result;
         }
 
         void Start()

@@ -21,7 +21,7 @@ public class RewardPopup : BasicPopup
         private Configuration config;
 
 
-        public override Definitions.PopupType GetPopupType()
+        public override PopupType GetPopupType()
         {
                 return this.popupType;
         }

@@ -29,7 +29,7 @@ public class SelectContinueButton : ContinueButton
 					
 					if(panelTabSeq.Length-1 < i+1)
 					{
-						if(Manager.UserProfileManager.GetSelectedProfile().GameMode == GameMode.Story)
+						if(Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE)
 						{
 							Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.PlayGame);
 						}

@@ -46,6 +46,12 @@ public class TransferPopup : BasicPopup
 		
         public override void SetupUI(Hashtable pAttributeHash)
         {
+                foreach (Definition packageDef in Manager.PackageConfig.filterByAttributeMap(new System.Collections.Generic.Dictionary<string, string> { { "packageType", "Transfer" } }))
+                        ((TransferPackage)Instantiate(transferPackage)).SetupPackage(packageDef, package, TransferPressed);
+                tweenTransferCoinPos = transferCoinEffect.GetComponent<TweenPosition>();
+                tweenTransferGemPos = transferGemEffect.GetComponent<TweenPosition>();
+                tweenTransferCoinColor = transferCoinEffect.GetComponent<TweenColor>();
+                tweenTransferGemColor = transferGemEffect.GetComponent<TweenColor>();
         }
 
         public override void FinishHide()
@@ -53,7 +59,7 @@ public class TransferPopup : BasicPopup
                 base.FinishHide();
                 if (moreGemsPressed)
                 {
-                        Manager.PopupManager.ShowPopup(Definitions.PopupType.Shop, null, null);
+                        Manager.PopupManager.ShowPopup(PopupType.Shop, null, null);
                         moreGemsPressed = false;
                 }
         }
@@ -105,7 +111,7 @@ public class TransferPopup : BasicPopup
                         ht.Add(ATTKEY_POPUP_YES_BTN_LABLE, " ");
                         ht.Add(ATTKEY_POPUP_NO_BTN_LABLE, " ");
                         ht.Add(ATTKEY_POPUP_CLOSE_BTN_VISIBLE, "false");
-                        Manager.PopupManager.ShowPopup(Definitions.PopupType.Message, ShopPopupResponse, ht);
+                        Manager.PopupManager.ShowPopup(PopupType.Message, ShopPopupResponse, ht);
                 }
         }
 
@@ -114,7 +120,7 @@ public class TransferPopup : BasicPopup
                 switch (response)
                 {
                         case PopupResponse.Confirm:
-                                Manager.PopupManager.ShowPopup(Definitions.PopupType.Shop, null, null);
+                                Manager.PopupManager.ShowPopup(PopupType.Shop, null, null);
                                 break;
                         case PopupResponse.Cancel:
                                 break;

@@ -30,16 +30,16 @@ public class TutorialPopup : BasicPopup
         private Definition def;
         private TutorialConfiguration config;
 
-        private Definitions.TutorialType tType;
+        private TutorialType tType;
 
         private ArrayList tutorialList;
         int tutorialIndex;
 
         private AudioSource playingSfx;
 
-        public override Definitions.PopupType GetPopupType()
+        public override PopupType GetPopupType()
         {
-                return Definitions.PopupType.Hints;
+                return PopupType.Hints;
         }
 
         public override void Show()
@@ -57,6 +57,14 @@ public class TutorialPopup : BasicPopup
                 screenPlane.enabled = false;
                 isReady = false;
                 OnHideAnimationEnd();
+        }
+
+        public override void SetupUI(Hashtable pAttributeHash)
+        {
+                base.SetupUI(pAttributeHash);
+                def = (Definition)pAttributeHash[UpgradePopup.ATTKEY_POPUP_DEFINITION];
+                UIEventListener.Get(nextButton.gameObject).onClick += go => NextPressed();
+                LoadDialog();
         }
 
         public override void FinishShow()

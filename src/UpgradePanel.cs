@@ -48,7 +48,7 @@ public class UpgradePanel : MonoBehaviour {
 		string name = Manager.DungeonConfig.getDungeonSetting(Manager.UserProfileManager.GetSelectedProfile().CurrentDungeon).GetAttributeValue("nameKey");
 		int level = Manager.DungeonConfig.GetStageLevel(Manager.UserProfileManager.GetSelectedProfile().CurrentDungeon, Manager.UserProfileManager.GetSelectedProfile().CurrentStage);
 
-		if (Manager.UserProfileManager.GetSelectedProfile().GameMode == DungeonGameMode.Adventure) {
+		if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE) {
 				stageLabel.Text = Localization.instance.Get("txt_StageNum") + " " + level;
 		} else {
 				stageLabel.enabled = false;

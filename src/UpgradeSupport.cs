@@ -137,7 +137,7 @@ public class UpgradeSupport : UITabController {
 	}
 
 	public void OnNotEnoughCash(BuyUnit uType) {
-		if (uType == BuyUnit.Gem) {
+		if (uType == BuyUnit.Gems) {
 			Manager.PopupManager.ShowPopup(PopupType.Shop, OnShopPopupClose, null);
 		} else {
 			Manager.PopupManager.ShowPopup(PopupType.Transfer, OnShopPopupClose, null);

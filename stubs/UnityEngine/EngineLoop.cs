@@ -23,13 +23,14 @@ namespace UnityEngine
 			levels[name] = build;
 		}
 
-		// Registers an asset that Resources.Load(path) returns; a GameObject becomes a prefab, out of the scene.
+		// Registers an asset that Resources.Load(path) returns; a GameObject becomes a prefab: out of the scene, active for its clones.
 		public static void RegisterAsset(string path, Object asset)
 		{
 			assets[path] = asset;
 			if (asset is GameObject)
 			{
 				foreach (GameObject go in ((GameObject)asset).Hierarchy()) objects.Remove(go);
+				((GameObject)asset).selfActive = true;
 			}
 		}
 

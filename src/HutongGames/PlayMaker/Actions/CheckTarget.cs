@@ -65,7 +65,7 @@ namespace HutongGames.PlayMaker.Actions
             rangedAttack = go.GetComponent<RangedAttack>();
             idleAction = go.GetComponent<IdleAction>();
 
-            if (Manager.UserProfileManager == null || Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.Adventure ||
+            if (Manager.UserProfileManager == null || Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE ||
                 Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.FakePVP)
             {
                 DoCheckTarget();

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BackButton : MonoBehaviour {
+	public virtual void OnClick () {
+		Manager.SceneManager.OnClickBack();
+	}
+}

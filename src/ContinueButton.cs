@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ContinueButton : MonoBehaviour {
+	public virtual void OnClick () {
+		Manager.SceneManager.OnClickContinue();
+	}
+}

@@ -1,0 +1,5 @@
+public enum Lanes
+{
+	GROUND,
+	AIR,
+}

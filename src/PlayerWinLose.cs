@@ -1,0 +1,6 @@
+public enum PlayerWinLose
+{
+	Win,
+	Lose,
+	Done,
+}

@@ -1,0 +1,9 @@
+public enum PopupResponse
+{
+	Confirm,
+	Cancel,
+	Close,
+	FinishShow,
+	FinishHide,
+	Timesup,
+}

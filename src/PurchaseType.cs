@@ -1,0 +1,10 @@
+public enum PurchaseType
+{
+	Unit,
+	Hero,
+	AutoHero,
+	Base,
+	SpecialSkill,
+	Support,
+	Item,
+}

@@ -1,0 +1,7 @@
+public enum SelectionTab
+{
+	Ally,
+	Skill,
+	Item,
+	PVPItem,
+}

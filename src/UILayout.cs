@@ -1,0 +1,6 @@
+public enum UILayout
+{
+	PhoneLeft,
+	PhoneRight,
+	Tablet01,
+}

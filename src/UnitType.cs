@@ -1,0 +1,7 @@
+public enum UnitType
+{
+	SummonHero,
+	SummonUnit,
+	EnemyUnit,
+	Boss,
+}
