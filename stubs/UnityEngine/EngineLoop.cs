@@ -104,7 +104,12 @@ namespace UnityEngine
 			Application.loadedLevel = levelOrder.IndexOf(name);
 			Action build;
 			if (levels.TryGetValue(name, out build)) build();
-			foreach (MonoBehaviour b in LiveBehaviours()) Call(b, "OnLevelWasLoaded", Application.loadedLevel);
+			// Like Unity's messages, it reaches disabled scripts on active objects too.
+			foreach (GameObject go in objects.ToArray())
+			{
+				if (!go.activeInHierarchy) continue;
+				foreach (Component c in go.components.ToArray()) if (c is MonoBehaviour) Call(c, "OnLevelWasLoaded", Application.loadedLevel);
+			}
 		}
 
 		// Sends OnApplicationPause(pause) to every live script.

@@ -1,0 +1,200 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The MapSelection scene: MapPanel with its draggable panel, point/line/label prefabs and buttons, as the scene holds them.
+public class MapTests
+{
+	const float F = TestScene.Frame;
+
+	class Map
+	{
+		public MapPanel panel;
+		public GameObject drag, points;
+		public UISysFontLabel stageLabel;
+		public UIButtonEventDispatcher back, cont, reward;
+
+		public UIEnhancedImageButton Point(int level)
+		{
+			return points.GetComponentsInChildren<UIEnhancedImageButton>(true).Single(p => p.name == "MapPoint-" + level);
+		}
+
+		public MapCharacterLable[] Lables
+		{
+			get { return points.GetComponentsInChildren<MapCharacterLable>(true); }
+		}
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		return PopupTests.Child<T>(parent, name);
+	}
+
+	// Boots, sets the profile, and loads MapSelection built as the scene holds it (a PopupRoot with a message popup too).
+	static Map LoadMap(int dungeon, int stage, int lastMapPoint, bool hasLine = false, bool canSelectLevel = false)
+	{
+		Map map = new Map();
+		PopupTests.Boot();
+		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+		profile.CurrentDungeon = dungeon;
+		profile.CurrentStage = stage;
+		profile.LastMapPoint = lastMapPoint;
+		PopupTests.LoadLevelWithPopups(Scene.MapSelection, p => new BasicPopup[] { PopupTests.Popup<MessagePopup>(p, PopupType.Message) }, () =>
+		{
+			GameObject prefabs = new GameObject("MapPrefabs");
+			prefabs.SetActive(false);
+			UIEnhancedImageButton point = Child<UIEnhancedImageButton>(prefabs, "Point");
+			point.target = Child<UISprite>(point.gameObject, "Sprite");
+			point.lable = Child<UILabel>(point.gameObject, "Label");
+			point.gameObject.AddComponent<BoxCollider>();
+			point.gameObject.AddComponent<UIButtonEventDispatcher>();
+			MapCharacterLable lable = Child<MapCharacterLable>(prefabs, "CharaLabel");
+			lable.characterSprite = Child<UISprite>(lable.gameObject, "Face");
+			PopupTests.Set(lable, "lableFrame", Child<UISprite>(lable.gameObject, "Frame"));
+
+			GameObject go = new GameObject("MapPanel");
+			go.SetActive(false);
+			map.panel = go.AddComponent<MapPanel>();
+			map.drag = Child<UIPanel>(go, "DragPanel").gameObject;
+			map.drag.AddComponent<UIDraggablePanel>();
+			map.points = Child<Transform>(map.drag, "Points").gameObject;
+			map.panel.pointGroup = map.points;
+			map.panel.lineGroup = Child<Transform>(map.drag, "Lines").gameObject;
+			map.stageLabel = Child<UISysFontLabel>(go, "StageLabel");
+			map.back = Child<UIButtonEventDispatcher>(go, "Back");
+			map.cont = Child<UIButtonEventDispatcher>(go, "Continue");
+			map.reward = Child<UIButtonEventDispatcher>(go, "Reward");
+			map.panel.canSelectLevel = canSelectLevel;
+			object[] fields = { "pointPrefabs", point.gameObject, "charaLabelPrefabs", lable.gameObject, "linePrefabs", Child<UISprite>(prefabs, "Line").gameObject,
+				"hasLine", hasLine, "mapDraggablePanel", map.drag.GetComponent<UIDraggablePanel>(), "stageLabel", map.stageLabel,
+				"backBtn", map.back, "continueBtn", map.cont, "rewardButton", map.reward };
+			for (int i = 0; i < fields.Length; i += 2) PopupTests.Set(map.panel, (string)fields[i], fields[i + 1]);
+			go.SetActive(true);
+		}, false);
+		return map;
+	}
+
+	[Fact]
+	public void MapOnLoad_LaysOutEveryDungeonsPointsAndShowsTheCurrentOne()
+	{
+		Screen.width = 800;
+		Screen.height = 480;
+		Map map = LoadMap(1, 5, 5, hasLine: true);
+		EngineLoop.Step(F);
+
+		Assert.Equal(new Vector4(360f, 216f, 720f, 432f), map.drag.GetComponent<UIPanel>().clipRange);
+		Assert.Equal(GamePlayMode.PVE, Manager.UserProfileManager.GetSelectedProfile().GameMode);
+		Assert.Equal(40, map.points.GetComponentsInChildren<UIEnhancedImageButton>(true).Length);
+		Assert.Equal(39, map.panel.lineGroup.GetComponentsInChildren<UISprite>().Length);
+
+		UIEnhancedImageButton past = map.Point(3);
+		Assert.Equal("3", past.lable.text);
+		Assert.Equal(new Vector3(520, 340, 0), past.transform.localPosition);
+		Assert.Equal(1f, past.target.alpha);
+		Assert.Equal("map_icon_past", past.target.spriteName);
+		Assert.Equal("map_icon_current", map.Point(5).target.spriteName);
+		Assert.False(map.Point(6).gameObject.activeSelf);
+		Assert.Equal(0f, map.Point(7).target.alpha);
+		Assert.True(map.Point(20).gameObject.activeSelf);	// boss points stay
+		Assert.Equal("map_icon_boss", map.Point(40).target.spriteName);
+
+		MapCharacterLable[] bosses = map.Lables.Where(l => l.name == "BossLabel").ToArray();
+		Assert.Equal(new[] { "map_boss01", "map_boss02" }, bosses.Select(b => b.characterSprite.spriteName));
+		Assert.Equal(map.Point(20).transform.localPosition, bosses[0].transform.localPosition);
+
+		Assert.Equal("Stage 5", map.stageLabel.Text);
+		Assert.Equal(-(580f - 216f), map.drag.transform.localPosition.y);	// the current point shows mid-screen
+		MapCharacterLable hero = map.Lables.Single(l => l.name == "HeroLabel");
+		Assert.Equal(map.Point(5).transform.position, hero.transform.position);
+	}
+
+	[Fact]
+	public void NewStage_AnimatesThenStandsTheHeroAndRecordsTheNewDungeon()
+	{
+		Map map = LoadMap(2, 3, 0);	// first visit of level 23: starts from 22
+		EngineLoop.Step(F);
+		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+
+		Assert.False(map.Point(23).lable.enabled);
+		Assert.DoesNotContain(map.Lables, l => l.name == "HeroLabel");
+
+		PopupTests.Wait(4f);
+
+		Assert.True(map.Point(23).lable.enabled);
+		Assert.Equal(23, profile.LastMapPoint);
+		Assert.Equal(map.Point(23).transform.position, map.Lables.Single(l => l.name == "HeroLabel").transform.position);
+		Assert.Equal(2, UserProfile.LoadUserProfile(profile.HeroKey).UnlockNotificationDungeon);
+	}
+
+	// Answers the rating popup on top with the button of that name and waits for it to hide.
+	static void AnswerRating(string button)
+	{
+		BasicPopup popup = Manager.PopupManager.GetPopupByType(PopupType.Message);
+		PopupTests.Wait(0.4f);
+		PopupTests.Click(PopupTests.Part(popup, button));
+		PopupTests.Wait(0.4f);
+	}
+
+	[Fact]
+	public void RatingPopup_ConfirmOpensTheStoreCancelHalvesTheChanceDownToNever()
+	{
+		Map map = LoadMap(1, 10, 10);
+		UserProfileManager profiles = Manager.UserProfileManager;
+		EngineLoop.Step(F);
+
+		AnswerRating("cancelBtnGO");
+		Assert.Equal(0.5f, profiles.RatingPopupPercentage);
+		map.panel.PressRatingPopup(PopupResponse.Cancel);
+		Assert.Equal(0.25f, profiles.RatingPopupPercentage);
+		map.panel.PressRatingPopup(PopupResponse.Close);
+		Assert.Equal(0f, profiles.RatingPopupPercentage);	// under 0.25 it becomes 0: never asked again
+		map.panel.SendMessage("DisplayRatingPopup");
+		Assert.False(Manager.PopupManager.IsShowing);
+
+		profiles.RatingPopupPercentage = 1f;
+		map.panel.SendMessage("DisplayRatingPopup");
+		AnswerRating("confirmBtnGO");
+		Assert.StartsWith("market://details?id=com.elleria.google.catdefense&reviewId=0", Application.openedURL);
+		Assert.Equal(0f, profiles.RatingPopupPercentage);
+	}
+
+	[Fact]
+	public void Buttons_RewardPointClickEscapeBackAndContinue()
+	{
+		Map map = LoadMap(1, 5, 5, canSelectLevel: true);
+		EngineLoop.Step(F);
+
+		Assert.True(map.reward.gameObject.activeSelf);	// no reward claimed yet: one is due
+		PopupTests.Click(map.reward.gameObject);
+		Assert.False(map.reward.gameObject.activeSelf);
+		Assert.Equal(1, Manager.DailyRewardManager.AwardGift);
+
+		PopupTests.Click(map.Point(3).gameObject);
+		Assert.Equal(216f - 340f, map.drag.transform.localPosition.y);
+
+		Assert.True(Manager.PopupManager.IsShowing);	// the rating question of stage 5
+		EngineLoop.ReleaseKey(KeyCode.Escape);
+		EngineLoop.Step(F);
+		Assert.False(Manager.PopupManager.IsShowing);
+		Assert.Equal("MapSelection", Application.loadedLevelName);
+		EngineLoop.ReleaseKey(KeyCode.Escape);
+		EngineLoop.Step(F);
+		Assert.Equal("Title", Application.loadedLevelName);
+
+		foreach (int stage in new[] { 5, 1 })
+		{
+			map = LoadMap(1, stage, stage);
+			EngineLoop.Step(F);
+			PopupTests.Click(map.cont.gameObject);
+			EngineLoop.Step(F);
+			Assert.Equal(stage == 1 ? "PlayGame" : "UpgradeMenu", Application.loadedLevelName);
+		}
+		map = LoadMap(1, 5, 5);
+		PopupTests.Click(map.back.gameObject);
+		EngineLoop.Step(F);
+		Assert.Equal("Title", Application.loadedLevelName);
+	}
+}
