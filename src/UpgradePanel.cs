@@ -106,7 +106,7 @@ public class UpgradePanel : MonoBehaviour {
 			Manager.M3Wrapper.GetCreditsAndMessages();
 		}
 		
-		if (Input.GetKeyDown(KeyCode.Escape)) {
+		if (Input.GetKeyDown(KeyCode.Escape) && canUseBackButton) {
 			// 先給予PopUp處理back鍵事件，如果PopU沒有處理才送到場景front去
 			if (!Manager.PopupManager.HandleBackButtonDown()) {
 				Manager.SceneManager.OnClickBack();

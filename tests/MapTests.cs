@@ -197,4 +197,68 @@ public class MapTests
 		EngineLoop.Step(F);
 		Assert.Equal("Title", Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void LanguageButtonsNameEachLanguageMarkTheCurrentAndSwitchOnClick()
+	{
+		PopupTests.Boot();
+		TestScene.Load(Scene.Option);
+		GameObject go = new GameObject("Languages");
+		go.SetActive(false);
+		LanguageButtonControl control = go.AddComponent<LanguageButtonControl>();
+		UIButtonEventDispatcher[] buttons = new UIButtonEventDispatcher[4];
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			buttons[i] = Child<UIButtonEventDispatcher>(go, "Lang" + i);
+			buttons[i].transform.localPosition = new Vector3(0f, -60f * i, 0f);
+			Child<UISysFontLabel>(buttons[i].gameObject, "Label");
+		}
+		UISprite bar = Child<UISprite>(go, "CurrentBar");
+		PopupTests.Set(control, "langButtonDispatchers", buttons);
+		PopupTests.Set(control, "currentLangBar", bar);
+		go.SetActive(true);
+
+		Assert.Equal(new[] { "English", "Français", "Deutsch" }, buttons.Take(3).Select(b => b.GetComponentInChildren<UISysFontLabel>().Text));
+		Assert.Equal(buttons[0].transform.localPosition, bar.transform.localPosition);
+		Assert.False(buttons[3].gameObject.activeSelf);
+
+		buttons[2].gameObject.SendMessage("OnClick");
+		Assert.Equal(GameLanguage.German, Manager.UserProfileManager.CurrentLanguage);
+		Assert.Equal("German", Localization.instance.currentLanguage);
+		EngineLoop.Step(F);
+		Assert.Equal("Option", Application.loadedLevelName);
+		Assert.Equal(Scene.Option, Manager.SceneManager.LastScene);
+	}
+
+	[Fact]
+	public void BackgroundFollowsThePanelAboveZeroAndMovesInProportionBelow()
+	{
+		EngineLoop.Reset();
+		RelativelyMoving moving = new GameObject("Background").AddComponent<RelativelyMoving>();
+		moving.relativeTransform = new GameObject("Panel").transform;
+		moving.targetTransform = new GameObject("Target").transform;
+		moving.relativeHeight = 1432f;
+		moving.targetHeight = 864f;
+		moving.relativeTransform.localPosition = new Vector3(0f, 30f, 0f);
+		EngineLoop.Step(F);
+		Assert.Equal(30f, moving.targetTransform.localPosition.y);
+
+		moving.relativeTransform.localPosition = new Vector3(0f, -500f, 0f);
+		EngineLoop.Step(F);
+		Assert.Equal(-216f, moving.targetTransform.localPosition.y, 3);
+		moving.relativeTransform.localPosition = new Vector3(0f, -5000f, 0f);
+		EngineLoop.Step(F);
+		Assert.Equal(-432f, moving.targetTransform.localPosition.y, 3);
+	}
+
+	[Fact]
+	public void QuitAsksToQuitAfterFiveFrames()
+	{
+		EngineLoop.Reset();
+		new GameObject("Quit").AddComponent<Quit>();
+		EngineLoop.Run(4, F);
+		Assert.False(Application.quitRequested);
+		EngineLoop.Step(F);
+		Assert.True(Application.quitRequested);
+	}
 }

@@ -138,6 +138,9 @@ namespace UnityEngine
 		float wait;
 		Coroutine waitFor;
 		internal bool finished;
+		// The frame of its last step, and whether it waits for that frame's end.
+		internal int frame;
+		internal bool endOfFrame;
 
 		internal Coroutine(IEnumerator routine)
 		{
@@ -148,6 +151,8 @@ namespace UnityEngine
 		// Runs the routine until its next yield, once a wait has run out.
 		internal void Advance(float dt)
 		{
+			frame = EngineLoop.FrameCount;
+			endOfFrame = false;
 			if (waitFor != null)
 			{
 				if (!waitFor.finished) return;
@@ -172,6 +177,7 @@ namespace UnityEngine
 					wait = ((WaitForSeconds)current).seconds;
 					return;
 				}
+				endOfFrame = current is WaitForEndOfFrame;
 				if (current is Coroutine)
 				{
 					waitFor = (Coroutine)current;

@@ -74,6 +74,8 @@ namespace UnityEngine
 				foreach (Coroutine c in b.coroutines.ToArray())
 				{
 					if (!b.gameObject.activeInHierarchy) break;
+					// One started or stepped this frame goes on next frame, unless it waits for this frame's end.
+					if (c.frame == FrameCount && !c.endOfFrame) continue;
 					c.Advance(deltaTime);
 				}
 				b.coroutines.RemoveAll(c => c.finished);
