@@ -17,6 +17,24 @@ public static class InitScene
 		EngineLoop.RegisterAsset(ManagerPrefabPath, BuildManager(false));
 		foreach (string sfx in Enum.GetNames(typeof(SoundControl.CommonSFX))) EngineLoop.RegisterAsset(SoundControl.COMMON_SFX_PATH + sfx, new AudioClip { name = sfx });
 		EngineLoop.RegisterAsset(SoundControl.SFX_PATH + 0, new AudioClip { name = "SFX0" });
+		foreach (string data in new[] { "ArmyUnit", "EnvUnit" })
+		{
+			foreach (Definition def in new DefinitionParser().ParseObject(((TextAsset)Resources.Load("Config/" + data)).text).GetChildObjectMap().Values)
+			{
+				EngineLoop.RegisterAsset(UpgradeManager.MODEL_PATH + def.Key, Model(def));
+			}
+		}
+	}
+
+	// A unit model without art: the unit's Character (a Hero for a hero) and its skeleton.
+	static GameObject Model(Definition def)
+	{
+		GameObject model = new GameObject(def.Key);
+		model.SetActive(false);
+		if ((string)def.AttributeMap["unitType"] == "SummonHero") model.AddComponent<Hero>();
+		else model.AddComponent<Character>();
+		model.AddComponent<SkeletonAnimation>();
+		return model;
 	}
 
 	// The Manager object; its configurations load first, as the project's script order has them.

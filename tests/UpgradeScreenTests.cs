@@ -34,16 +34,6 @@ public class UpgradeScreenTests
 
 	static void Build(UpgradeTab start)
 	{
-		foreach (Configuration config in new Configuration[] { Manager.ArmyUnitConfig, Manager.EnvUnitConfig })
-		{
-			foreach (Definition def in config.filterByAttributeMap(new Dictionary<string, string>()))
-			{
-				GameObject model = SceneKit.Obj(def.Key, null);
-				if (def.Key.StartsWith("Hero")) model.AddComponent<Hero>(); else model.AddComponent<Character>();
-				model.AddComponent<SkeletonAnimation>();
-				EngineLoop.RegisterAsset(UpgradeManager.MODEL_PATH + def.Key, model);
-			}
-		}
 		GameObject creatureItem = Item("CreatureItem"), iconItem = Item("IconItem");
 		SceneKit.PopupRoot(SceneKit.Popup<UpgradePopup>(PopupType.Upgrade), SceneKit.Popup<MessagePopup>(PopupType.Message),
 			SceneKit.Popup<MessagePopup>(PopupType.Shop), SceneKit.Popup<MessagePopup>(PopupType.Transfer), SceneKit.Popup<MessagePopup>(PopupType.Info));
@@ -186,6 +176,14 @@ public class UpgradeScreenTests
 		Assert.Equal(loc.Get("txt_Buy"), Button(s, "Item_P01").ButtonLabel);
 		Assert.Equal("120", ((UpgradeAlliesButton)Button(s, "SpecialSkill_S02")).AtkText);
 		Assert.False(SceneKit.Get<UISprite>(Button(s, "Unit_D01"), "shadow").enabled);
+	}
+
+	[Fact]
+	public void Buttons_FreeUnitUnlocksAtOnceFromItsStage()
+	{
+		Screen s = Open(UpgradeTab.Creature, p => p.CurrentStage = 4);
+		Assert.Equal("1", Manager.UserProfileManager.GetSelectedProfile().GetCurrectLevel(Manager.ArmyUnitConfig, "U04").LevelNum);
+		Assert.False(Button(s, "Unit_U04").IsLocked);
 	}
 
 	[Fact]
