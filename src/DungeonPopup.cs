@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class DungeonPopup : BasicPopup
 {	
@@ -42,6 +43,17 @@ public class DungeonPopup : BasicPopup
 	public override PopupType GetPopupType()
 	{
 		return PopupType.Dungeon;
+	}
+	
+	public override void SetupUI(Hashtable pAttributeHash)
+	{
+		base.SetupUI(pAttributeHash);
+		if (pAttributeHash.ContainsKey(KEY_UPGRADE_PRICE)) {
+			unlockPrice = int.Parse(pAttributeHash[KEY_UPGRADE_PRICE].ToString());
+		}
+		if (pAttributeHash.ContainsKey(KEY_BUY_UNIT)) {
+			buyUnit = (BuyUnit)System.Enum.Parse(typeof(BuyUnit), pAttributeHash[KEY_BUY_UNIT].ToString());
+		}
 	}
 	
 	public override void OnClickConfirm(GameObject go)

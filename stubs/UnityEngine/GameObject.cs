@@ -116,6 +116,7 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
+			if (componentType == typeof(Transform)) return ownTransform;
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.gameObject = this;
 			components.Add(c);
