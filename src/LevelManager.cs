@@ -15,6 +15,9 @@ public class LevelManager : MonoBehaviour
 	
 	void OnResultResponse(PopupResponse response)
 	{
-		Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.MapSelection);
+		if (response == PopupResponse.Confirm)
+		{
+			Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.MapSelection);
+		}
 	}
 }
