@@ -74,14 +74,10 @@ public class UserProfile
 	}
 	
 	/// <summary>
-	/// The current level of a key in the configuration's level map; "-1" when it is not unlocked. Items have no level ("0").
+	/// The current level of a key in the configuration's level map; "-1" when it is not unlocked (and for items, which have no level).
 	/// </summary>
 	public ObjectLevelDefinition GetCurrectLevel(Configuration config, string key)
 	{
-		if (config.configType == ConfigType.Item)
-		{
-			return new ObjectLevelDefinition("0");
-		}
 		ObjectLevelDefinition level;
 		if (GetLevelMap(config).TryGetValue(key, out level) && level != null)
 		{

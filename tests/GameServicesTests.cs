@@ -71,7 +71,7 @@ public class GameServicesTests
 		Assert.Equal("1", profile.GetCurrectLevel(Manager.EnvUnitConfig, "PortalA").LevelNum);
 		Assert.Equal("1", profile.GetCurrectLevel(Manager.SpConfig, "S01").LevelNum);
 		Assert.Equal("1", profile.GetCurrectLevel(Manager.GameConfig, "mpGeneratorLevel").LevelNum);
-		Assert.Equal("0", profile.GetCurrectLevel(Manager.ItemConfig, "P01").LevelNum);
+		Assert.Equal("-1", profile.GetCurrectLevel(Manager.ItemConfig, "P01").LevelNum);
 		Assert.Equal(3, profile.BeforeGameItemQty["P01"]);
 		Assert.Equal(2, profile.InGameItemQty["I02"]);
 

@@ -221,6 +221,20 @@ public class UpgradeScreenTests
 	}
 
 	[Fact]
+	public void UpgradePopup_ShowsAnItemsQuantityDescriptionAndItsPriceInRedWhenShort()
+	{
+		Screen s = Open(UpgradeTab.Item, p => p.Coins = 150);
+
+		Button(s, "Item_P01").OnClick();
+		UpgradePopup popup = Popup<UpgradePopup>(PopupType.Upgrade);
+		UISysFontLabel[] labels = SceneKit.Get<UISysFontLabel[]>(popup, "infoLabels");
+		Assert.Equal(new[] { "200", "x 3", Localization.instance.Get("txt_Buy") }, new[] { labels[1].Text, labels[8].Text, labels[9].Text });
+		Assert.Equal(Color.red, labels[1].color);
+		Assert.Equal(Localization.instance.Get("txt_ItemP01Desc"), SceneKit.Get<UISysFontLabel>(popup, "desc").Text);
+		Assert.Equal("icon_money", SceneKit.Get<UISprite>(popup, "buyUnitIcon").spriteName);
+	}
+
+	[Fact]
 	public void Upgrade_LockedButtonDoesNothingAndIconShowsInfo()
 	{
 		Screen s = Open(UpgradeTab.Creature);
