@@ -16,7 +16,7 @@ public class SceneManager : MonoBehaviour
 		get { return lastScene; }
 	}
 	
-	public Scene CurrentScene
+	private Scene CurrentScene
 	{
 		get { return (Scene)Enum.Parse(typeof(Scene), Application.loadedLevelName); }
 	}

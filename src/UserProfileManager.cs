@@ -57,7 +57,7 @@ public class UserProfileManager : MonoBehaviour
 		return PlayerPrefs.GetString(KEY_SELECTED_HERO, null);
 	}
 	
-	public void SetSelectedHero(string heroKey)
+	private void SetSelectedHero(string heroKey)
 	{
 		PlayerPrefs.SetString(KEY_SELECTED_HERO, heroKey);
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the Muneris offers bridge M3Wrapper: has no offers, takes no purchase, delivers no credits; records the calls.
+// Stand-in for the Muneris offers bridge M3Wrapper: has no offers, takes no purchase, delivers no credits; records the actions completed.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,8 +6,6 @@ namespace Muneris
 {
 	public class M3Wrapper : MonoBehaviour
 	{
-		public int showOffersCount;
-		public int getCreditsAndMessagesCount;
 		public List<string> completedActions = new List<string>();
 
 		public bool ShowingFeatureTakeover
@@ -22,12 +20,10 @@ namespace Muneris
 
 		public void ShowOffers()
 		{
-			showOffersCount++;
 		}
 
 		public void GetCreditsAndMessages()
 		{
-			getCreditsAndMessagesCount++;
 		}
 
 		public void CompleteAction(string actionName)

@@ -1,4 +1,4 @@
-// Stand-in for PlayMaker's Fsm: holds the owner and the int variables, and records the events sent to it.
+// Stand-in for PlayMaker's Fsm: holds the owner and the int variables, and records the last event sent to it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,7 +11,6 @@ namespace HutongGames.PlayMaker
 		public Fsm(GameObject owner)
 		{
 			Owner = owner;
-			SentEvents = new List<FsmEvent>();
 		}
 
 		public GameObject Owner { get; private set; }
@@ -20,7 +19,6 @@ namespace HutongGames.PlayMaker
 
 		public FsmEvent LastEvent { get; private set; }
 
-		public List<FsmEvent> SentEvents { get; private set; }
 
 		// The chosen GameObject when one is set, else the owner.
 		public GameObject GetOwnerDefaultTarget(FsmOwnerDefault ownerDefault)
@@ -33,7 +31,6 @@ namespace HutongGames.PlayMaker
 		public void Event(FsmEvent fsmEvent)
 		{
 			LastEvent = fsmEvent;
-			SentEvents.Add(fsmEvent);
 		}
 
 		// A variable not yet held is made with the value 0.

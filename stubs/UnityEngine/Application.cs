@@ -58,7 +58,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 		public static void Save() { }
 	}
@@ -74,7 +73,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime;
 		public static float time;
-		public static float timeScale = 1f;
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedDeltaTime { get { return deltaTime; } }
 	}
@@ -83,11 +81,9 @@ namespace UnityEngine
 	{
 		internal static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> released = new HashSet<KeyCode>();
-		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 	}
 
 	public enum KeyCode
@@ -99,10 +95,8 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { Console.WriteLine("Error: " + message); }
-		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
 	}
 
 	public static class Resources
@@ -127,11 +121,6 @@ namespace UnityEngine
 		{
 			Object asset = Load(path);
 			return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
 		}
 	}
 

@@ -31,12 +31,9 @@ namespace UnityEngine
 
 		public Collider collider { get { return owner.collider; } }
 		public Renderer renderer { get { return owner.renderer; } }
-		public Camera camera { get { return owner.camera; } }
-		public AudioSource audio { get { return owner.audio; } }
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
@@ -45,7 +42,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value) { owner.BroadcastMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -69,9 +65,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool started;
 		[NonSerialized] internal List<Coroutine> coroutines = new List<Coroutine>();
-		[NonSerialized] internal List<Invocation> invocations = new List<Invocation>();
-
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -81,54 +74,10 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine((IEnumerator)EngineLoop.Call(this, methodName, null));
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines) c.finished = true;
 			coroutines.Clear();
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			invocations.Add(new Invocation(methodName, time, -1f));
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			invocations.Add(new Invocation(methodName, time, repeatRate));
-		}
-
-		public void CancelInvoke()
-		{
-			invocations.Clear();
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			invocations.RemoveAll(i => i.method == methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-	}
-
-	internal class Invocation
-	{
-		public string method;
-		public float time;
-		public float repeat;
-
-		public Invocation(string method, float time, float repeat)
-		{
-			this.method = method;
-			this.time = time;
-			this.repeat = repeat;
 		}
 	}
 
@@ -210,10 +159,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's assets and built-in components: TextAsset, AudioClip, Camera, AudioSource, Collider, Renderer, Material; they hold values and draw or play nothing.
+// Stand-in for UnityEngine's assets and built-in components: TextAsset, AudioClip, Camera, AudioSource, Collider, Renderer; they hold values and draw or play nothing.
 using System;
 using System.Collections.Generic;
 
@@ -20,19 +20,12 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public float length;
-	}
-
-	public class Material : Object
-	{
-		public Color color = Color.white;
 	}
 
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 1f;
 		public float depth;
-		public int cullingMask = -1;
 
 		public static Camera main
 		{
@@ -60,13 +53,11 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool mute;
 
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	public class Collider : Component
@@ -76,31 +67,16 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material material = new Material();
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute
 	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public RequireComponent(Type type) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute
-	{
-		public AddComponentMenu(string menuName) { }
 	}
 
 	// Unity's immediate-mode GUI: holds its colour, draws nothing, no button is ever pressed.
@@ -110,6 +86,5 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text) { return false; }
 		public static void Label(Rect position, string text) { }
-		public static void Box(Rect position, string text) { }
 	}
 }

@@ -37,13 +37,11 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key)
 		{
 			Input.pressed.Add(key);
-			Input.held.Add(key);
 		}
 
 		public static void ReleaseKey(KeyCode key)
 		{
 			Input.released.Add(key);
-			Input.held.Remove(key);
 		}
 
 		public static void Run(int frames, float deltaTime)
@@ -51,7 +49,7 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Step(deltaTime);
 		}
 
-		// Steps one frame: Start, FixedUpdate, Update, coroutines and Invoke, LateUpdate, then a pending level load.
+		// Steps one frame: Start, FixedUpdate, Update, coroutines, LateUpdate, then a pending level load.
 		public static void Step(float deltaTime)
 		{
 			Time.deltaTime = deltaTime;
@@ -79,14 +77,6 @@ namespace UnityEngine
 					c.Advance(deltaTime);
 				}
 				b.coroutines.RemoveAll(c => c.finished);
-				foreach (Invocation inv in b.invocations.ToArray())
-				{
-					inv.time -= deltaTime;
-					if (inv.time > 0f) continue;
-					if (inv.repeat < 0f) b.invocations.Remove(inv);
-					else inv.time += inv.repeat;
-					Call(b, inv.method, null);
-				}
 			}
 			foreach (MonoBehaviour b in live) if (b.live) Call(b, "LateUpdate", null);
 			Input.pressed.Clear();
@@ -131,7 +121,6 @@ namespace UnityEngine
 			pendingLevel = null;
 			Input.pressed.Clear();
 			Input.released.Clear();
-			Input.held.Clear();
 			Time.time = 0f;
 			Time.deltaTime = 0f;
 			Application.Reset();

@@ -78,8 +78,6 @@ namespace UnityEngine
 
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		public static GameObject Find(string name)
 		{
@@ -134,12 +132,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
 			return null;
-		}
-
-		public Component GetComponent(string type)
-		{
-			Type t = EngineLoop.FindType(type);
-			return t == null ? null : GetComponent(t);
 		}
 
 		public T[] GetComponents<T>()
@@ -203,11 +195,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value)
-		{
-			foreach (GameObject go in Hierarchy()) go.SendMessage(methodName, value);
 		}
 	}
 

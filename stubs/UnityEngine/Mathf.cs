@@ -23,7 +23,6 @@ namespace UnityEngine
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
@@ -33,10 +32,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random generator = new System.Random();
-
-		public static int seed { set { generator = new System.Random(value); } }
-		public static float value { get { return (float)generator.NextDouble(); } }
+		static readonly System.Random generator = new System.Random();
 
 		// Integer range: max exclusive.
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }

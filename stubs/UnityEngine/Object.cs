@@ -108,11 +108,6 @@ namespace UnityEngine
 			Destroy(obj);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			Destroy(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;

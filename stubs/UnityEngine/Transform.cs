@@ -55,17 +55,10 @@ namespace UnityEngine
 			set { localRotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 lossyScale
-		{
-			get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
-		}
-
 		public Transform root
 		{
 			get { return parentTransform == null ? this : parentTransform.root; }
 		}
-
-		public int childCount { get { return children.Count; } }
 
 		public Transform GetChild(int index)
 		{
@@ -88,17 +81,6 @@ namespace UnityEngine
 			return current;
 		}
 
-		public Transform FindChild(string name)
-		{
-			return Find(name);
-		}
-
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
-			return false;
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			return point - position;
@@ -107,16 +89,6 @@ namespace UnityEngine
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			return point + position;
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			localPosition += translation;
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in children.ToArray()) child.parent = null;
 		}
 
 		public IEnumerator GetEnumerator()
