@@ -18,4 +18,8 @@ public class SlotButton : MonoBehaviour {
 			}
 		}
 	}
+
+	void OnClick () {
+		NGUITools.FindInParents<SlotGroupControl>(gameObject).SlotButtonPress(this);
+	}
 }

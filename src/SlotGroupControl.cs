@@ -38,6 +38,30 @@ public class SlotGroupControl : MonoBehaviour {
 		return true;
 	}
 
+	// a filled slot gives its choice back to the current tab's panel and empties
+	public void SlotButtonPress (SlotButton slotButton) {
+		if (slotButton.Def == null) {
+			return;
+		}
+		GameObject panel = tabHost.CurrentTab.Panel;
+		SelectButton selectButton;
+		switch (GetSelectionTab()) {
+		case SelectionTab.Ally:
+			selectButton = panel.GetComponent<SelectAlly>().GetSelectedItemByKey(slotButton.Def.Key);
+			break;
+		case SelectionTab.Skill:
+			selectButton = panel.GetComponent<SelectSkill>().GetSelectedItemByKey(slotButton.Def.Key);
+			break;
+		default:
+			panel.GetComponent<SelectItem>().SlotButtonPress(slotButton);
+			selectButton = panel.GetComponent<SelectItem>().GetSelectedItemByKey(slotButton.Def.Key);
+			break;
+		}
+		selectButton.inSlot = false;
+		slotButton.Def = null;
+		panel.GetComponent<SelectPanel>().Refresh();
+	}
+
 	public List<string> GetSelectedSlotKeyList () {
 		List<string> keyList = new List<string>();
 		for (int i = 0; i < slotButtons.Length; i++) {

@@ -15,6 +15,9 @@ public class UITab : MonoBehaviour {
 		UITabController controller = panel.GetComponent<UITabController>();
 		if (controller == null) {
 			panel.SetActive(show);
+			if (show) {
+				panel.GetComponent<SelectPanel>().Refresh();
+			}
 			return;
 		}
 		controller.ShowPanel(show);

@@ -36,9 +36,9 @@ public class BattleTests
 	static T Spawn<T>(Vector3 at, params Type[] actions) where T : Character
 	{
 		GameObject root = new GameObject(typeof(T).Name);
-		root.transform.localPosition = at;
 		GameObject body = new GameObject("Body", typeof(SkeletonAnimation), typeof(BoxCollider));
 		body.transform.parent = root.transform;
+		root.transform.localPosition = at;
 		foreach (Type action in actions) body.AddComponent(action);
 		return body.AddComponent<T>();
 	}

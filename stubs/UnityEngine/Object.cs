@@ -55,6 +55,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
+			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original is GameObject || original is Component)
 			{
 				return Cloner.Clone(original);

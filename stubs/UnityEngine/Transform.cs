@@ -19,7 +19,9 @@ namespace UnityEngine
 			get { return parentTransform; }
 			set
 			{
+				Vector3 world = position;
 				SetParentRaw(value);
+				position = world;
 				EngineLoop.Sync(gameObject);
 			}
 		}
