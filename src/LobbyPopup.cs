@@ -47,7 +47,7 @@ public class LobbyPopup : BasicPopup {
 	}
 	
 	public void CompleteCountDown() {
-		Hide();
+		Manager.PopupManager.HidePopup(showTicket);
 		isCompleteCountDown = true;
 	}
 }

@@ -554,7 +554,7 @@ public class MapPanel : MonoBehaviour
                 point.lable.text = "" + Manager.DungeonConfig.GetStageLevel(dungeonLevel+1, i+1);
                 point.collider.enabled = false;
                 point.lable.enabled = true;  
-                point.target.alpha = ( dungeonLevel*20 + i ) > userProfile.LastMapPoint ? 0f : 1f; //transparent over user's progress
+                point.target.alpha = ( dungeonLevel*20 + i ) >= userProfile.LastMapPoint ? 0f : 1f; //transparent over user's progress
                 string postionXYString = dungeonStagePointDefinition.AttributeMap[(i+1).ToString()] as string;              
 
                 if (string.IsNullOrEmpty(postionXYString))

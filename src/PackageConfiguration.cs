@@ -11,8 +11,10 @@ public class PackageConfiguration : Configuration, IConfiguration
 	
 	private const string	KEY_PACKAGE_TYPE		= "packageType";
 	private const string	PACKAGE_TYPE_COIN		= "Coin";
+	private const string	PACKAGE_TYPE_TRANSFER	= "Transfer";
 	
 	private ArrayList	coinPackageList;
+	private ArrayList	transferPackageList;
 	
 	void Awake()
 	{
@@ -29,6 +31,8 @@ public class PackageConfiguration : Configuration, IConfiguration
 		Dictionary<string, string>	attribs	= new Dictionary<string, string>();
 		attribs.Add(KEY_PACKAGE_TYPE, PACKAGE_TYPE_COIN);
 		coinPackageList		= filterByAttributeMap(attribs);
+		attribs[KEY_PACKAGE_TYPE]	= PACKAGE_TYPE_TRANSFER;
+		transferPackageList	= filterByAttributeMap(attribs);
 		
 		DefinitionsLoaded = true;
 	}
@@ -40,5 +44,14 @@ public class PackageConfiguration : Configuration, IConfiguration
 			LoadDefinitions();
 		}
 		return coinPackageList;
+	}
+	
+	public ArrayList GetTransferPackageList()
+	{
+		if (!DefinitionsLoaded)
+		{
+			LoadDefinitions();
+		}
+		return transferPackageList;
 	}
 }

@@ -46,8 +46,10 @@ public class TransferPopup : BasicPopup
 		
         public override void SetupUI(Hashtable pAttributeHash)
         {
-                foreach (Definition packageDef in Manager.PackageConfig.filterByAttributeMap(new System.Collections.Generic.Dictionary<string, string> { { "packageType", "Transfer" } }))
+                foreach (Definition packageDef in Manager.PackageConfig.GetTransferPackageList())
+                {
                         ((TransferPackage)Instantiate(transferPackage)).SetupPackage(packageDef, package, TransferPressed);
+                }
                 tweenTransferCoinPos = transferCoinEffect.GetComponent<TweenPosition>();
                 tweenTransferGemPos = transferGemEffect.GetComponent<TweenPosition>();
                 tweenTransferCoinColor = transferCoinEffect.GetComponent<TweenColor>();

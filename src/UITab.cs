@@ -3,6 +3,8 @@ using UnityEngine;
 public class UITab : MonoBehaviour {
 	[SerializeField]private GameObject panel;
 
+	private bool shown;
+
 	public GameObject Panel {
 		get { return panel; }
 	}
@@ -12,6 +14,7 @@ public class UITab : MonoBehaviour {
 	}
 
 	public void ShowTab (bool show) {
+		shown = show;
 		UITabController controller = panel.GetComponent<UITabController>();
 		if (controller == null) {
 			panel.SetActive(show);
@@ -26,7 +29,10 @@ public class UITab : MonoBehaviour {
 		}
 	}
 
+	// a tab its host has not shown yet is shown whole by the host's first Click
 	public void RefreshTab (bool playAnimation) {
-		panel.GetComponent<UITabController>().ShowPanel(true, playAnimation);
+		if (shown) {
+			panel.GetComponent<UITabController>().ShowPanel(true, playAnimation);
+		}
 	}
 }

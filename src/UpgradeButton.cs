@@ -248,6 +248,7 @@ public class UpgradeButton : MonoBehaviour
 			Hashtable popupParam = new Hashtable ();
 			popupParam.Add ("Configuration", config);
 			popupParam.Add ("Definition", def);
+			popupParam.Add (KEY_BUY_UNIT, (int)buyUnit);
 			
 			upgradePopup = (UpgradePopup)Manager.PopupManager.ShowPopup (PopupType.Upgrade, ConfirmUpgrade, popupParam);
 			return;
@@ -257,6 +258,7 @@ public class UpgradeButton : MonoBehaviour
 		Hashtable param = new Hashtable ();
 		param.Add ("Configuration", config);
 		param.Add ("Definition", def);
+		param.Add (KEY_BUY_UNIT, (int)buyUnit);
 		
 		upgradePopup = (UpgradePopup)Manager.PopupManager.ShowPopup (PopupType.Upgrade, ConfirmUpgrade, param);
 	}

@@ -97,6 +97,7 @@ public class MapTests
 		Assert.Equal("map_icon_past", past.target.spriteName);
 		Assert.Equal("map_icon_current", map.Point(5).target.spriteName);
 		Assert.False(map.Point(6).gameObject.activeSelf);
+		Assert.Equal(0f, map.Point(6).target.alpha);
 		Assert.Equal(0f, map.Point(7).target.alpha);
 		Assert.True(map.Point(20).gameObject.activeSelf);	// boss points stay
 		Assert.Equal("map_icon_boss", map.Point(40).target.spriteName);

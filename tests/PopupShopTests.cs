@@ -93,6 +93,7 @@ public class PopupShopTests
 			Wait(0.4f);
 			Assert.True(popup == null);
 			Assert.Equal(6, profile.Gems);	// 10 less 4; 20 is more than is left: refunded
+			Assert.Equal(6, UserProfile.LoadUserProfile(profile.HeroKey).Gems);
 		}
 		Assert.Equal(new[] { PopupResponse.FinishShow, PopupResponse.Confirm, PopupResponse.FinishHide,
 			PopupResponse.FinishShow, PopupResponse.Confirm, PopupResponse.FinishHide }, responses);

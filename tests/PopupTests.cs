@@ -297,6 +297,7 @@ public class PopupTests
 		Assert.Equal("0", countDown.text);
 		Assert.Equal(new[] { PopupResponse.FinishShow, PopupResponse.FinishHide, PopupResponse.Timesup }, responses);
 		Assert.True(popup == null);
+		Assert.False(Manager.PopupManager.IsShowing);
 	}
 
 	[Fact]

@@ -181,9 +181,10 @@ public class UpgradeScreenTests
 	[Fact]
 	public void Buttons_FreeUnitUnlocksAtOnceFromItsStage()
 	{
-		Screen s = Open(UpgradeTab.Creature, p => p.CurrentStage = 4);
+		Screen s = Open(UpgradeTab.Support, p => p.CurrentStage = 4);	// the Creature tab starts before the Support tab it refreshes
 		Assert.Equal("1", Manager.UserProfileManager.GetSelectedProfile().GetCurrectLevel(Manager.ArmyUnitConfig, "U04").LevelNum);
 		Assert.False(Button(s, "Unit_U04").IsLocked);
+		Assert.False(Button(s, "Unit_U04").gameObject.activeInHierarchy);
 	}
 
 	[Fact]
@@ -232,6 +233,15 @@ public class UpgradeScreenTests
 		Assert.Equal(Color.red, labels[1].color);
 		Assert.Equal(Localization.instance.Get("txt_ItemP01Desc"), SceneKit.Get<UISysFontLabel>(popup, "desc").Text);
 		Assert.Equal("icon_money", SceneKit.Get<UISprite>(popup, "buyUnitIcon").spriteName);
+
+		// an entry not owned yet is priced in its own buy unit
+		Manager.PopupManager.HideLastPopup();
+		EngineLoop.Run(12, TestScene.Frame);
+		Manager.UserProfileManager.GetSelectedProfile().Gems = 1;
+		Button(s, "Item_P02").OnClick();
+		popup = Popup<UpgradePopup>(PopupType.Upgrade);
+		Assert.Equal("icon_gems", SceneKit.Get<UISprite>(popup, "buyUnitIcon").spriteName);
+		Assert.Equal(Color.red, SceneKit.Get<UISysFontLabel[]>(popup, "infoLabels")[1].color);
 	}
 
 	[Fact]
