@@ -9,7 +9,8 @@ public static class InitScene
 	public const string ManagerPrefabPath = "Prefabs/Core/Manager";
 
 	// Registers the levels and assets the game loads: InitScene builds the Manager object; the other levels are empty;
-	// the Manager prefab, and blank placeholders for the sounds and unit models that have no art here.
+	// the Manager prefab, and blank placeholders for what has no art here: the sounds, the unit models, the preview
+	// enemies, the item prefabs and the storyboard's voice-overs.
 	public static void Register()
 	{
 		EngineLoop.RegisterLevel("InitScene", () => BuildManager(true));
@@ -17,24 +18,48 @@ public static class InitScene
 		EngineLoop.RegisterAsset(ManagerPrefabPath, BuildManager(false));
 		foreach (string sfx in Enum.GetNames(typeof(SoundControl.CommonSFX))) EngineLoop.RegisterAsset(SoundControl.COMMON_SFX_PATH + sfx, new AudioClip { name = sfx });
 		EngineLoop.RegisterAsset(SoundControl.SFX_PATH + 0, new AudioClip { name = "SFX0" });
-		foreach (string data in new[] { "ArmyUnit", "EnvUnit" })
+		foreach (Definition def in Definitions("ArmyUnit"))
 		{
-			foreach (Definition def in new DefinitionParser().ParseObject(((TextAsset)Resources.Load("Config/" + data)).text).GetChildObjectMap().Values)
-			{
-				EngineLoop.RegisterAsset(UpgradeManager.MODEL_PATH + def.Key, Model(def));
-			}
+			EngineLoop.RegisterAsset(UpgradeManager.MODEL_PATH + def.Key, Model(def));
+			EngineLoop.RegisterAsset("Prefabs/Creatures/Enemies/Units/" + def.Key, Enemy(def));
 		}
+		foreach (Definition def in Definitions("EnvUnit")) EngineLoop.RegisterAsset(UpgradeManager.MODEL_PATH + def.Key, Model(def));
+		foreach (Definition def in Definitions("Item")) EngineLoop.RegisterAsset("Prefabs/Items/" + def.Key, Blank(def.Key, typeof(Item)));
+		foreach (Definition story in Definitions("Storyboard"))
+		{
+			foreach (string vo in ((Definition)story.ChildObjectMap["MessageVOList"]).AttributeMap.Values) EngineLoop.RegisterAsset("Sound/VO/Story/" + vo, new AudioClip { name = vo });
+		}
+	}
+
+	static System.Collections.ICollection Definitions(string data)
+	{
+		return new DefinitionParser().ParseObject(((TextAsset)Resources.Load("Config/" + data)).text).GetChildObjectMap().Values;
+	}
+
+	// An inactive object with those components, as a prefab is.
+	static GameObject Blank(string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		foreach (Type component in components) go.AddComponent(component);
+		return go;
 	}
 
 	// A unit model without art: the unit's Character (a Hero for a hero) and its skeleton.
 	static GameObject Model(Definition def)
 	{
-		GameObject model = new GameObject(def.Key);
-		model.SetActive(false);
-		if ((string)def.AttributeMap["unitType"] == "SummonHero") model.AddComponent<Hero>();
-		else model.AddComponent<Character>();
-		model.AddComponent<SkeletonAnimation>();
-		return model;
+		Type character = (string)def.AttributeMap["unitType"] == "SummonHero" ? typeof(Hero) : typeof(Character);
+		return Blank(def.Key, character, typeof(SkeletonAnimation));
+	}
+
+	// A unit as the battle spawns it: its model, the HUD over it and the FSM that drives it.
+	static GameObject Enemy(Definition def)
+	{
+		GameObject enemy = Model(def);
+		Blank("HUD").transform.parent = enemy.transform;
+		Blank("FSM", typeof(PlayMakerFSM)).transform.parent = enemy.transform;
+		foreach (Transform child in enemy.transform) child.gameObject.SetActive(true);
+		return enemy;
 	}
 
 	// The Manager object; its configurations load first, as the project's script order has them.
@@ -52,7 +77,13 @@ public static class InitScene
 		};
 		GameObject manager = new GameObject("Manager");
 		manager.SetActive(false);
-		foreach (GameObject child in children) child.transform.parent = manager.transform;
+		// the children wake before the manager in the scene, and not at all in the prefab
+		foreach (GameObject child in children)
+		{
+			child.SetActive(active);
+			child.transform.parent = manager.transform;
+			child.SetActive(true);
+		}
 		manager.AddComponent<Manager>();
 		manager.AddComponent<PopupManager>();
 		manager.AddComponent<PanelManager>();
@@ -65,6 +96,7 @@ public static class InitScene
 	static GameObject Child<T>(string name) where T : Component
 	{
 		GameObject go = new GameObject(name);
+		go.SetActive(false);
 		go.AddComponent<T>();
 		return go;
 	}
@@ -88,7 +120,6 @@ public static class InitScene
 		{
 			if (field.FieldType == typeof(TextAsset)) field.SetValue(config, Resources.Load("Config/" + dataName));
 		}
-		go.SetActive(true);
 		return go;
 	}
 }

@@ -7,7 +7,7 @@ public class UserProfileManager : MonoBehaviour
 	#region Constants
 	private const string KEY_SELECTED_HERO		= "SelectedHero";
 	private const string KEY_LAYOUT				= "LayoutSetting";
-	private const string KEY_LANGUAGE			= "Language";
+	private const string KEY_LANGUAGE			= "GameLanguage";
 	private const string KEY_RATING_PERCENTAGE	= "RatingPopupPercentage";
 	private const string KEY_PASSED_TUTORIAL	= "PassedTutorial";
 	private const string KEY_START_LEVEL		= "startLevel";

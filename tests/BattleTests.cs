@@ -439,17 +439,12 @@ public class BattleTests
 		profile.InGameItemQty["I01"] = 1;
 		profile.InGameItemQty["I02"] = 2;
 		GameObject core = GameCore();
-		EngineLoop.RegisterAsset("Prefabs/Items/I01", Prefab("I01", typeof(Item)));
 		SlotItemButton[] buttons = ItemBar();
 		Play(new ItemSetup(), core.transform).OnEnter();
 		ItemControl control = Play(new ItemControl { itemMgrObject = new FsmOwnerDefault() }, core.transform);
 		control.OnEnter();
 		FixedFrames(control, Frame);
 		Assert.True(buttons[0].collider.enabled && buttons[1].collider.enabled);
-
-		buttons[1].SendMessage("OnClick");
-		Assert.Equal(2, profile.InGameItemQty["I02"]);
-		Assert.Equal(0f, control.ItemCoolDown);
 
 		buttons[0].SendMessage("OnClick");
 		Item used = core.GetComponentInChildren<Item>();

@@ -16,7 +16,7 @@ public class GameServicesTests
 		Assert.Equal(UILayout.PhoneLeft, Manager.UserProfileManager.LayoutSetting);
 		Assert.Equal("Hero1", Manager.UserProfileManager.GetSelectedHero());
 		foreach (string hero in new[] { "Hero1", "Hero2", "Hero3" }) Assert.True(PlayerPrefs.HasKey("UserProfile_" + hero));
-		Assert.Same(manager.GetComponentInChildren<UserProfileManager>(), Manager.UserProfileManager);
+		Assert.Same(manager.GetComponentInChildren<Localization>(), Localization.instance);
 
 		Profile.Coins = 7;
 		Profile.SaveUserProfile();

@@ -229,6 +229,11 @@ public class MapTests
 		EngineLoop.Step(F);
 		Assert.Equal("Option", Application.loadedLevelName);
 		Assert.Equal(Scene.Option, Manager.SceneManager.LastScene);
+
+		// the next start, with the same prefs, is in the chosen language
+		UnityEngine.Object.Destroy(GameObject.Find("Manager"));
+		TestScene.Load(Scene.InitScene);
+		Assert.Equal("Kaufen", Localization.instance.Get("txt_Buy"));
 	}
 
 	[Fact]

@@ -67,7 +67,7 @@ public class PopupScreensTests
 			Set(info, "upgradeIcon", icons[0], "iconBase", icons[1], "iconShadow", icons[2]);
 			icons[1].enabled = icons[2].enabled = false;
 			return new BasicPopup[] { info };
-		}, () => { foreach (string key in new[] { "PortalA", "U01" }) EngineLoop.RegisterAsset(UpgradeManager.MODEL_PATH + key, new GameObject(key)); });
+		});
 		object[] cases = { Manager.EnvUnitConfig, "PortalA", new Vector3(0, -55, -8), Manager.ArmyUnitConfig, "U01", new Vector3(0, -55, -1), Manager.ItemConfig, "P01", null };
 		for (int i = 0; i < cases.Length; i += 3)
 		{

@@ -56,7 +56,6 @@ public class PopupShopTests
 			for (int i = 0; i < fields.Length; i += 2) Set(shop, (string)fields[i], fields[i + 1]);
 			return new BasicPopup[] { shop };
 		});
-		EngineLoop.RegisterAsset(UpgradeManager.MODEL_PATH + "Hero1", new GameObject("Hero1"));
 		List<PopupResponse> responses = new List<PopupResponse>();
 		BasicPopup popup = Manager.PopupManager.ShowPopup(PopupType.Shop, r => responses.Add(r), null);
 		Wait(0.4f);

@@ -257,16 +257,15 @@ public class PopupTests
 	public void DialogPopup_TypesEachPageConfirmFinishesThenTurnsAndAnswersAfterTheLast()
 	{
 		LoadLevelWithPopups(Scene.PlayGame, p => new BasicPopup[] { Popup<DialogPopup>(p, PopupType.Dialog) });
-		EngineLoop.RegisterAsset("Sound/VO/Story/vo1", new AudioClip { name = "vo1" });
 		List<PopupResponse> responses = new List<PopupResponse>();
 		BasicPopup dialog = Manager.PopupManager.ShowPopup(PopupType.Dialog, r => responses.Add(r), new Hashtable {
-			{ "MessageList", new Hashtable { { "1", "txt_Tutorial02" }, { "2", "txt_StageNum" } } }, { "MessageVOList", new Hashtable { { "1", "vo1" } } } });
+			{ "MessageList", new Hashtable { { "1", "txt_Tutorial02" }, { "2", "txt_StageNum" } } }, { "MessageVOList", new Hashtable { { "1", "story01_1" } } } });
 		UILabel text = Part(dialog, "messageObject").GetComponent<UILabel>();
 		GameObject confirm = Part(dialog, "confirmBtnGO");
 		Wait(0.4f);
 
 		Assert.InRange(text.text.Length, 1, 5);	// typing
-		Assert.Contains(Manager.Audio.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "vo1");
+		Assert.Contains(Manager.Audio.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "story01_1");
 		Click(confirm);
 		Assert.Equal("Protect the portal!", text.text);
 		Click(confirm);

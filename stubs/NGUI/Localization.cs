@@ -1,9 +1,11 @@
-// Stand-in for NGUI's Localization: reads `key = value` language files from Resources/Localization/ and looks keys up.
+// Stand-in for NGUI's Localization: reads `key = value` language files from Resources/Localization/, looks keys up and keeps the chosen language in PlayerPrefs.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class Localization : MonoBehaviour
 {
+	const string KEY_LANGUAGE = "Language";
+
 	static Localization mInstance;
 
 	// The language files; each one's name is its language.
@@ -31,18 +33,19 @@ public class Localization : MonoBehaviour
 		if (mInstance == null) mInstance = this;
 	}
 
-	// Without a choice yet, the first of the languages.
+	// Without a choice yet, the one kept in PlayerPrefs, else the first of the languages; a choice is kept there.
 	public string currentLanguage
 	{
 		get
 		{
-			if (string.IsNullOrEmpty(mLanguage) && languages != null && languages.Length > 0) currentLanguage = languages[0].name;
+			if (string.IsNullOrEmpty(mLanguage) && languages != null && languages.Length > 0) currentLanguage = PlayerPrefs.GetString(KEY_LANGUAGE, languages[0].name);
 			return mLanguage;
 		}
 		set
 		{
 			if (mLanguage == value) return;
 			mLanguage = value;
+			PlayerPrefs.SetString(KEY_LANGUAGE, value);
 			mDictionary = Load(value);
 		}
 	}
