@@ -1,11 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The battle: units and their actions driven by the AI actions, the GameCore managers, items and the camera.
 public class BattleTests
@@ -29,15 +29,14 @@ public class BattleTests
 	// The battle scene's GameCore: a stage of 3 floors of 400 on a 720-wide background (x from -360 to 360).
 	static GameObject GameCore()
 	{
-		return new GameObject("GameCore", typeof(EnvManager), typeof(UnitManager), typeof(LevelManager), typeof(MPGenerator), typeof(ItemManager));
+		return Obj("GameCore", null, typeof(EnvManager), typeof(UnitManager), typeof(LevelManager), typeof(MPGenerator), typeof(ItemManager));
 	}
 
 	// A unit as its prefab holds it: a root placed on the stage, and under it the body with the character and its actions.
 	static T Spawn<T>(Vector3 at, params Type[] actions) where T : Character
 	{
 		GameObject root = new GameObject(typeof(T).Name);
-		GameObject body = new GameObject("Body", typeof(SkeletonAnimation), typeof(BoxCollider));
-		body.transform.parent = root.transform;
+		GameObject body = Obj("Body", root, typeof(SkeletonAnimation), typeof(Collider));
 		root.transform.localPosition = at;
 		foreach (Type action in actions) body.AddComponent(action);
 		return body.AddComponent<T>();
@@ -72,20 +71,10 @@ public class BattleTests
 		}
 	}
 
-	// A value the prefab or the scene holds in a serialized field.
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	// An object kept out of the scene, as a prefab is.
 	static GameObject Prefab(string name, params Type[] types)
 	{
-		GameObject holder = new GameObject("Prefabs");
-		holder.SetActive(false);
-		GameObject prefab = new GameObject(name, types);
-		prefab.transform.parent = holder.transform;
-		return prefab;
+		return Obj(name, Prefabs(), types);
 	}
 	#endregion
 
@@ -397,17 +386,10 @@ public class BattleTests
 		SlotItemButton[] buttons = new SlotItemButton[2];
 		for (int slot = 1; slot >= 0; slot--)
 		{
-			GameObject frame = new GameObject("Frame" + slot, typeof(UISprite));
-			frame.transform.parent = bar.transform;
-			GameObject go = new GameObject("Slot" + slot, typeof(BoxCollider), typeof(UISprite));
-			go.transform.parent = frame.transform;
-			buttons[slot] = go.AddComponent<SlotItemButton>();
-			Set(buttons[slot], "slotIndex", slot);
-			Set(buttons[slot], "itemIcon", go.GetComponent<UISprite>());
-			Set(buttons[slot], "lockIcon", frame.GetComponent<UISprite>());
-			GameObject coolDown = new GameObject("CoolDown", typeof(UISprite));
-			coolDown.transform.parent = go.transform;
-			Set(buttons[slot], "coolDownLayer", coolDown.GetComponent<UISprite>());
+			GameObject frame = Obj("Frame" + slot, bar, typeof(UISprite));
+			GameObject go = Obj("Slot" + slot, frame, typeof(Collider), typeof(UISprite));
+			buttons[slot] = Add<SlotItemButton>(go, "slotIndex", slot, "itemIcon", go.GetComponent<UISprite>(), "lockIcon", frame.GetComponent<UISprite>(),
+				"coolDownLayer", Child<UISprite>(go, "CoolDown"));
 		}
 		return buttons;
 	}
@@ -473,7 +455,7 @@ public class BattleTests
 		GameObject core = GameCore();
 		hero = Spawn<Hero>(new Vector3(0, heroY, 0));
 		core.GetComponent<UnitManager>().SummonedHero = hero;
-		return new GameObject("Camera", typeof(Camera)).AddComponent<CameraMovePortrait>();
+		return Obj("Camera", null, typeof(Camera)).AddComponent<CameraMovePortrait>();
 	}
 
 	[Fact]

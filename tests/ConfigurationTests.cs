@@ -5,16 +5,11 @@ using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The configurations the Manager object holds, read from the shipped data files.
 public class ConfigurationTests
 {
-	static string[] Keys(ArrayList defs)
-	{
-		List<string> keys = new List<string>();
-		foreach (Definition def in defs) keys.Add(def.Key);
-		return keys.ToArray();
-	}
 
 	static T Prefab<T>(params Type[] actions) where T : Character
 	{

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -73,10 +74,4 @@ public class DefinitionTests
 		Assert.Equal(new List<string> { "y", "z", "x" }, Load().SortDict(dict));
 	}
 
-	static string[] Keys(ArrayList defs)
-	{
-		List<string> keys = new List<string>();
-		foreach (Definition def in defs) keys.Add(def.Key);
-		return keys.ToArray();
-	}
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The MapSelection scene: MapPanel with its draggable panel, point/line/label prefabs and buttons, as the scene holds them.
 public class MapTests
@@ -28,32 +29,27 @@ public class MapTests
 		}
 	}
 
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		return PopupTests.Child<T>(parent, name);
-	}
-
 	// Boots, sets the profile, and loads MapSelection built as the scene holds it (a PopupRoot with a message popup too).
 	static Map LoadMap(int dungeon, int stage, int lastMapPoint, bool hasLine = false, bool canSelectLevel = false)
 	{
 		Map map = new Map();
-		PopupTests.Boot();
+		TestScene.Boot();
 		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 		profile.CurrentDungeon = dungeon;
 		profile.CurrentStage = stage;
 		profile.LastMapPoint = lastMapPoint;
-		PopupTests.LoadLevelWithPopups(Scene.MapSelection, p => new BasicPopup[] { PopupTests.Popup<MessagePopup>(p, PopupType.Message) }, () =>
+		PopupTests.LoadLevelWithPopups(Scene.MapSelection, p => new BasicPopup[] { Popup<MessagePopup>(p, PopupType.Message) }, () =>
 		{
 			GameObject prefabs = new GameObject("MapPrefabs");
 			prefabs.SetActive(false);
 			UIEnhancedImageButton point = Child<UIEnhancedImageButton>(prefabs, "Point");
 			point.target = Child<UISprite>(point.gameObject, "Sprite");
 			point.lable = Child<UILabel>(point.gameObject, "Label");
-			point.gameObject.AddComponent<BoxCollider>();
+			point.gameObject.AddComponent<Collider>();
 			point.gameObject.AddComponent<UIButtonEventDispatcher>();
 			MapCharacterLable lable = Child<MapCharacterLable>(prefabs, "CharaLabel");
 			lable.characterSprite = Child<UISprite>(lable.gameObject, "Face");
-			PopupTests.Set(lable, "lableFrame", Child<UISprite>(lable.gameObject, "Frame"));
+			Set(lable, "lableFrame", Child<UISprite>(lable.gameObject, "Frame"));
 
 			GameObject go = new GameObject("MapPanel");
 			go.SetActive(false);
@@ -71,7 +67,7 @@ public class MapTests
 			object[] fields = { "pointPrefabs", point.gameObject, "charaLabelPrefabs", lable.gameObject, "linePrefabs", Child<UISprite>(prefabs, "Line").gameObject,
 				"hasLine", hasLine, "mapDraggablePanel", map.drag.GetComponent<UIDraggablePanel>(), "stageLabel", map.stageLabel,
 				"backBtn", map.back, "continueBtn", map.cont, "rewardButton", map.reward };
-			for (int i = 0; i < fields.Length; i += 2) PopupTests.Set(map.panel, (string)fields[i], fields[i + 1]);
+			Set(map.panel, fields);
 			go.SetActive(true);
 		}, false);
 		return map;
@@ -122,7 +118,7 @@ public class MapTests
 		Assert.False(map.Point(23).lable.enabled);
 		Assert.DoesNotContain(map.Lables, l => l.name == "HeroLabel");
 
-		PopupTests.Wait(4f);
+		Wait(4f);
 
 		Assert.True(map.Point(23).lable.enabled);
 		Assert.Equal(23, profile.LastMapPoint);
@@ -134,9 +130,9 @@ public class MapTests
 	static void AnswerRating(string button)
 	{
 		BasicPopup popup = Manager.PopupManager.GetPopupByType(PopupType.Message);
-		PopupTests.Wait(0.4f);
-		PopupTests.Click(PopupTests.Part(popup, button));
-		PopupTests.Wait(0.4f);
+		Wait(0.4f);
+		Click(Get<GameObject>(popup, button));
+		Wait(0.4f);
 	}
 
 	[Fact]
@@ -169,11 +165,11 @@ public class MapTests
 		EngineLoop.Step(F);
 
 		Assert.True(map.reward.gameObject.activeSelf);	// no reward claimed yet: one is due
-		PopupTests.Click(map.reward.gameObject);
+		Click(map.reward.gameObject);
 		Assert.False(map.reward.gameObject.activeSelf);
 		Assert.Equal(1, Manager.DailyRewardManager.AwardGift);
 
-		PopupTests.Click(map.Point(3).gameObject);
+		Click(map.Point(3).gameObject);
 		Assert.Equal(216f - 340f, map.drag.transform.localPosition.y);
 
 		Assert.True(Manager.PopupManager.IsShowing);	// the rating question of stage 5
@@ -189,12 +185,12 @@ public class MapTests
 		{
 			map = LoadMap(1, stage, stage);
 			EngineLoop.Step(F);
-			PopupTests.Click(map.cont.gameObject);
+			Click(map.cont.gameObject);
 			EngineLoop.Step(F);
 			Assert.Equal(stage == 1 ? "PlayGame" : "UpgradeMenu", Application.loadedLevelName);
 		}
 		map = LoadMap(1, 5, 5);
-		PopupTests.Click(map.back.gameObject);
+		Click(map.back.gameObject);
 		EngineLoop.Step(F);
 		Assert.Equal("Title", Application.loadedLevelName);
 	}
@@ -202,7 +198,7 @@ public class MapTests
 	[Fact]
 	public void LanguageButtonsNameEachLanguageMarkTheCurrentAndSwitchOnClick()
 	{
-		PopupTests.Boot();
+		TestScene.Boot();
 		TestScene.Load(Scene.Option);
 		GameObject go = new GameObject("Languages");
 		go.SetActive(false);
@@ -215,8 +211,8 @@ public class MapTests
 			Child<UISysFontLabel>(buttons[i].gameObject, "Label");
 		}
 		UISprite bar = Child<UISprite>(go, "CurrentBar");
-		PopupTests.Set(control, "langButtonDispatchers", buttons);
-		PopupTests.Set(control, "currentLangBar", bar);
+		Set(control, "langButtonDispatchers", buttons);
+		Set(control, "currentLangBar", bar);
 		go.SetActive(true);
 
 		Assert.Equal(new[] { "English", "Français", "Deutsch" }, buttons.Take(3).Select(b => b.GetComponentInChildren<UISysFontLabel>().Text));

@@ -1,21 +1,11 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // Message, info, hints, pause and result popups as their prefabs hold them.
 public class PopupScreensTests
 {
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		return PopupTests.Child<T>(parent, name);
-	}
-
-	static void Set(object target, params object[] fields)
-	{
-		for (int i = 0; i < fields.Length; i += 2) PopupTests.Set(target, (string)fields[i], fields[i + 1]);
-	}
-
 	static T Get<T>(BasicPopup popup, string path) where T : Component
 	{
 		return popup.transform.Find(path).GetComponent<T>();
@@ -29,14 +19,14 @@ public class PopupScreensTests
 	static BasicPopup Show(PopupType type, BasicPopup.PopupHandler handler, params object[] attributes)
 	{
 		BasicPopup popup = Manager.PopupManager.ShowPopup(type, handler, Utils.Hash(attributes));
-		PopupTests.Wait(0.4f);
+		Wait(0.4f);
 		return popup;
 	}
 
 	static void Click(BasicPopup popup, string path)
 	{
-		PopupTests.Click(popup.transform.Find(path).gameObject);
-		PopupTests.Wait(0.4f);
+		TestScene.Click(popup.transform.Find(path).gameObject);
+		Wait(0.4f);
 	}
 
 	[Fact]
@@ -44,7 +34,7 @@ public class PopupScreensTests
 	{
 		PopupTests.LoadLevelWithPopups(Scene.MapSelection, p =>
 		{
-			MessagePopup m = PopupTests.Popup<MessagePopup>(p, PopupType.Message);
+			MessagePopup m = Popup<MessagePopup>(p, PopupType.Message);
 			foreach (string n in new[] { "image", "imageBG", "imageText", "banner", "bannerText" })
 				Set(m, n, n.EndsWith("Text") ? (UIWidget)Child<UILabel>(m.gameObject, n) : Child<UISprite>(m.gameObject, n));
 			return new BasicPopup[] { m };
@@ -62,7 +52,7 @@ public class PopupScreensTests
 	{
 		PopupTests.LoadLevelWithPopups(Scene.SelectMenu, p =>
 		{
-			InfoPopup info = PopupTests.Popup<InfoPopup>(p, PopupType.Info);
+			InfoPopup info = Popup<InfoPopup>(p, PopupType.Info);
 			UISprite[] icons = { Child<UISprite>(info.gameObject, "Up"), Child<UISprite>(info.gameObject, "Base"), Child<UISprite>(info.gameObject, "Shade") };
 			Set(info, "upgradeIcon", icons[0], "iconBase", icons[1], "iconShadow", icons[2]);
 			icons[1].enabled = icons[2].enabled = false;
@@ -85,8 +75,8 @@ public class PopupScreensTests
 	{
 		PopupTests.LoadLevelWithPopups(Scene.PlayGame, p =>
 		{
-			HintsPopup h = PopupTests.Popup<HintsPopup>(p, PopupType.Hints);
-			h.touchCollider = Child<BoxCollider>(h.gameObject, "Touch");
+			HintsPopup h = Popup<HintsPopup>(p, PopupType.Hints);
+			h.touchCollider = Child<Collider>(h.gameObject, "Touch");
 			Child<TweenRotation>(h.tapPoint = Child<Transform>(h.gameObject, "Tap").gameObject, "Hand");
 			Child<UISprite>(h.arrowPoint = Child<Transform>(h.gameObject, "Arrow").gameObject, "S");
 			return new BasicPopup[] { h };
@@ -113,9 +103,9 @@ public class PopupScreensTests
 	{
 		PopupTests.LoadLevelWithPopups(Scene.PlayGame, p =>
 		{
-			PausePopup pause = PopupTests.Popup<PausePopup>(p, PopupType.Pause);
-			foreach (string b in new[] { "continue", "restart", "exit" }) Set(pause, b + "ButtonGO", PopupTests.Button(pause.gameObject, b));
-			return new BasicPopup[] { pause, PopupTests.Popup<MessagePopup>(p, PopupType.Message) };
+			PausePopup pause = Popup<PausePopup>(p, PopupType.Pause);
+			foreach (string b in new[] { "continue", "restart", "exit" }) Set(pause, b + "ButtonGO", Button(pause.gameObject, b));
+			return new BasicPopup[] { pause, Popup<MessagePopup>(p, PopupType.Message) };
 		});
 		List<PopupResponse> said = new List<PopupResponse>();
 		System.Func<string, string, string> ask = (button, answer) =>
@@ -142,7 +132,7 @@ public class PopupScreensTests
 	{
 		PopupTests.LoadLevelWithPopups(Scene.PlayGame, p =>
 		{
-			ResultPopup result = PopupTests.Popup<ResultPopup>(p, PopupType.Result);
+			ResultPopup result = Popup<ResultPopup>(p, PopupType.Result);
 			GameObject go = result.gameObject;
 			ResultItem item = Child<ResultItem>(p, "Item");
 			Set(item, "itemIcon", item.gameObject.AddComponent<UISprite>());
@@ -155,8 +145,7 @@ public class PopupScreensTests
 			return new BasicPopup[] { result };
 		});
 		List<PopupResponse> said = new List<PopupResponse>();
-		FieldInfo sprite = typeof(tk2dSprite).GetField("spriteName", BindingFlags.Instance | BindingFlags.NonPublic);
-		System.Func<BasicPopup, object[]> seen = r => new object[] { Get<UISysFontLabel>(r, "Won").Text, Get<UISysFontLabel>(r, "Coins").Text, sprite.GetValue(Get<tk2dSprite>(r, "Bg")), r.transform.Find("Crack").gameObject.activeSelf,
+		System.Func<BasicPopup, object[]> seen = r => new object[] { Get<UISysFontLabel>(r, "Won").Text, Get<UISysFontLabel>(r, "Coins").Text, TestScene.Get<string>(Get<tk2dSprite>(r, "Bg"), "spriteName"), r.transform.Find("Crack").gameObject.activeSelf,
 			Get<Raining>(r, "Rain").StartRaining, string.Join(",", System.Array.ConvertAll(r.transform.Find("Items").GetComponentsInChildren<UISprite>(), i => i.spriteName)) };
 		BasicPopup pop = Show(PopupType.Result, said.Add, "BattleResult", PlayerWinLose.Win, "ResultTitle", "Victory",
 			"AwardCoinNum", 100, "PickedCoinNum", "25", "PickedItemIcons", "icon_itemP01,icon_itemI01");
@@ -166,7 +155,7 @@ public class PopupScreensTests
 		Assert.Equal(PopupResponse.Confirm, said[1]);
 
 		new GameObject("GameCore").AddComponent<LevelManager>().ProcessGameEnd(PlayerWinLose.Lose);
-		PopupTests.Wait(0.4f);
+		Wait(0.4f);
 		Assert.Equal(new object[] { "Defeat", "0", "gra_lose", true, false, "" }, seen(Manager.PopupManager.GetPopupByType(PopupType.Result)));
 		EngineLoop.ReleaseKey(KeyCode.Escape);
 		EngineLoop.Step(TestScene.Frame);

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static PopupTests;
+using static TestScene;
 
 // The revive, shop, dungeon, daily reward and control setting popups, built and shown as the scenes hold them.
 public class PopupShopTests
@@ -17,22 +18,22 @@ public class PopupShopTests
 			revive.useSysFont = true;
 			foreach (string button in new[] { "confirmBtnGO", "cancelBtnGO" })
 			{
-				GameObject label = Part(revive, button).transform.Find("Label").gameObject;
+				GameObject label = Get<GameObject>(revive, button).transform.Find("Label").gameObject;
 				Object.Destroy(label.GetComponent<UILabel>());
 				label.AddComponent<UISysFontLabel>();
 			}
 			object[] fields = { "coinNum", Child<UILabel>(revive.gameObject, "Coins"), "gemNum", Child<UISysFontLabel>(revive.gameObject, "Potions"),
 				"subTitle", Child<UISysFontLabel>(revive.gameObject, "SubTitle"), "itemPanel", Child<UIPanel>(revive.gameObject, "Items").transform, "iconPrefab", Child<UISprite>(p, "Icon") };
-			for (int i = 0; i < fields.Length; i += 2) Set(revive, (string)fields[i], fields[i + 1]);
+			Set(revive, fields);
 			return new BasicPopup[] { revive };
 		});
 		BasicPopup popup = Manager.PopupManager.ShowPopup(PopupType.Revive, null, new Hashtable { { "ConfirmButtonLabel", "txt_Buy" },
 			{ ResultPopup.KEY_PICKED_COIN_NUM, "30" }, { "revivePotionQty", 2 }, { "SubTitle", "Again?" }, { ResultPopup.KEY_PICKED_ITEM_ICONS, "I01,I02,I03" } });
 		Wait(0.4f);
 
-		Assert.Equal("Buy", Part(popup, "confirmBtnGO").GetComponentInChildren<UISysFontLabel>().Text);
-		Assert.Equal(" ", Part(popup, "cancelBtnGO").GetComponentInChildren<UISysFontLabel>().Text);
-		Assert.False(Part(popup, "closeBtnGO").activeSelf);
+		Assert.Equal("Buy", Get<GameObject>(popup, "confirmBtnGO").GetComponentInChildren<UISysFontLabel>().Text);
+		Assert.Equal(" ", Get<GameObject>(popup, "cancelBtnGO").GetComponentInChildren<UISysFontLabel>().Text);
+		Assert.False(Get<GameObject>(popup, "closeBtnGO").activeSelf);
 		Assert.Equal(" x 30", popup.transform.Find("Coins").GetComponent<UILabel>().text);
 		Assert.Equal(" x 2", popup.transform.Find("Potions").GetComponent<UISysFontLabel>().Text);
 		Assert.Equal("Again?", popup.transform.Find("SubTitle").GetComponent<UISysFontLabel>().Text);
@@ -53,7 +54,7 @@ public class PopupShopTests
 			Set(package, "icon", Child<UISprite>(package.gameObject, "icon"));
 			object[] fields = { "freeCoinsBtnGO", Button(shop.gameObject, "FreeCoins"), "package", Child<UITable>(shop.gameObject, "Packages").transform,
 				"shopPackage", package, "bg", Child<UISprite>(shop.gameObject, "Bg").gameObject };
-			for (int i = 0; i < fields.Length; i += 2) Set(shop, (string)fields[i], fields[i + 1]);
+			Set(shop, fields);
 			return new BasicPopup[] { shop };
 		});
 		List<PopupResponse> responses = new List<PopupResponse>();
@@ -88,7 +89,7 @@ public class PopupShopTests
 			Hashtable price = new Hashtable { { "unlockPrice", cost.ToString() }, { "buyUnit", "1" } };
 			BasicPopup popup = Manager.PopupManager.ShowPopup(PopupType.Dungeon, r => responses.Add(r), price);
 			Wait(0.4f);
-			Click(Part(popup, "confirmBtnGO"));
+			Click(Get<GameObject>(popup, "confirmBtnGO"));
 			Wait(0.4f);
 			Assert.True(popup == null);
 			Assert.Equal(6, profile.Gems);	// 10 less 4; 20 is more than is left: refunded
@@ -110,7 +111,7 @@ public class PopupShopTests
 				contents[i] = Child<DailyRewardContent>(daily.gameObject, "Day" + (i + 1));
 				object[] fields = { "awardGlowImage", Child<UISprite>(contents[i].gameObject, "Glow"), "gemsImage", Child<UISprite>(contents[i].gameObject, "Icon"),
 					"awardGems", Child<UISysFontLabel>(contents[i].gameObject, "Amount"), "awardDay", Child<UISysFontLabel>(contents[i].gameObject, "Day") };
-				for (int f = 0; f < fields.Length; f += 2) Set(contents[i], (string)fields[f], fields[f + 1]);
+				Set(contents[i], fields);
 			}
 			Set(daily, "dailyRewardContentList", contents);
 			return new BasicPopup[] { daily };

@@ -2,106 +2,25 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // Popups as the scenes hold them: a PopupRoot with its popup camera preloading popup prefabs, shown through PopupManager.
 public class PopupTests
 {
-	const float F = TestScene.Frame;
-
-	#region scene building
-	internal static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new ArgumentException(field);
-	}
-
-	internal static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
-	// A button: a collider and a label that localizes its key.
-	internal static GameObject Button(GameObject parent, string name)
-	{
-		GameObject go = Child<BoxCollider>(parent, name).gameObject;
-		Child<UILabel>(go, "Label").gameObject.AddComponent<UIEnhancedLocalize>();
-		return go;
-	}
-
-	// A popup prefab: the script on a panel, a tweener holding icon, title, message and the three buttons, a screen plane.
-	internal static T Popup<T>(GameObject prefabs, PopupType type) where T : BasicPopup
-	{
-		GameObject go = Child<UIPanel>(prefabs, typeof(T).Name).gameObject;
-		T popup = go.AddComponent<T>();
-		GameObject tweener = Child<Transform>(go, "Tweener").gameObject;
-		Set(popup, "popupType", type);
-		Set(popup, "popupTweenerObject", tweener);
-		Set(popup, "screenPlane", Child<UISprite>(go, "ScreenPlane"));
-		Set(popup, "icon", Child<UISprite>(tweener, "Icon"));
-		Set(popup, "titleObject", Child<UILabel>(tweener, "Title").gameObject);
-		Set(popup, "messageObject", Child<UILabel>(tweener, "Message").gameObject);
-		Set(popup, "confirmBtnGO", Button(tweener, "Confirm"));
-		Set(popup, "cancelBtnGO", Button(tweener, "Cancel"));
-		Set(popup, "closeBtnGO", Button(tweener, "Close"));
-		return popup;
-	}
-
-	internal static void Boot()
-	{
-		TestScene.Boot();
-		UseLanguage("English");
-	}
-
-	// Boots the game and loads a level holding a PopupRoot (with its popup camera) that preloads the popups
-	// built from an inactive prefab holder, plus whatever else the level needs.
+	// Boots the game and loads a level holding a PopupRoot that preloads the popups built in an inactive prefab holder,
+	// plus whatever else the level needs.
 	internal static void LoadLevelWithPopups(Scene scene, Func<GameObject, BasicPopup[]> popups, Action more = null, bool boot = true)
 	{
-		if (boot) Boot();
+		if (boot) TestScene.Boot();
 		EngineLoop.RegisterLevel(scene.ToString(), () =>
 		{
-			GameObject prefabs = new GameObject("Prefabs");
-			prefabs.SetActive(false);
-			GameObject root = new GameObject("PopupRoot");
-			Child<Camera>(root, "PopupCamera");
-			root.AddComponent<PopupRoot>().preloadPopupList = popups(prefabs);
+			PopupRoot(popups(Prefabs()));
 			if (more != null) more();
 		});
 		TestScene.Load(scene);
 	}
-
-	internal static void UseLanguage(string language)
-	{
-		List<TextAsset> files = new List<TextAsset>();
-		foreach (string name in Enum.GetNames(typeof(GameLanguage))) files.Add((TextAsset)Resources.Load("Localization/" + name));
-		Localization.instance.languages = files.ToArray();
-		Localization.instance.currentLanguage = language;
-	}
-
-	internal static GameObject Part(BasicPopup popup, string field)
-	{
-		FieldInfo f = typeof(BasicPopup).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-		return (GameObject)f.GetValue(popup);
-	}
-
-	internal static void Click(GameObject go)
-	{
-		go.SendMessage("OnClick");
-	}
-
-	internal static void Wait(float seconds)
-	{
-		EngineLoop.Run(Mathf.CeilToInt(seconds / F) + 1, F);
-	}
-	#endregion
 
 	static BasicPopup[] MessageAndReward(GameObject prefabs)
 	{
@@ -122,19 +41,19 @@ public class PopupTests
 
 		Assert.Equal(0, message.showTicket);
 		Assert.Same(manager.PopupCamera.transform, message.transform.parent);
-		Assert.Equal("Hello", Part(message, "titleObject").GetComponent<UILabel>().text);
-		Assert.Equal("Body", Part(message, "messageObject").GetComponent<UILabel>().text);
+		Assert.Equal("Hello", Get<GameObject>(message, "titleObject").GetComponent<UILabel>().text);
+		Assert.Equal("Body", Get<GameObject>(message, "messageObject").GetComponent<UILabel>().text);
 		Assert.Equal("icon_caution", message.transform.Find("Tweener/Icon").GetComponent<UISprite>().spriteName);
-		Assert.False(Part(message, "closeBtnGO").activeSelf);
-		Assert.Equal(new Vector3(10, 20, -1), Part(message, "confirmBtnGO").transform.localPosition);
+		Assert.False(Get<GameObject>(message, "closeBtnGO").activeSelf);
+		Assert.Equal(new Vector3(10, 20, -1), Get<GameObject>(message, "confirmBtnGO").transform.localPosition);
 		Assert.Null(manager.ShowPopup(PopupType.Reward));	// still animating
 		Assert.False(message.IsReady);
 
 		Wait(0.4f);
 		Assert.True(message.IsReady);
 		Assert.Equal(new[] { PopupResponse.FinishShow }, first);
-		Assert.Equal("Yes", Part(message, "confirmBtnGO").GetComponentInChildren<UILabel>().text);
-		Assert.Equal("No", Part(message, "cancelBtnGO").GetComponentInChildren<UILabel>().text);
+		Assert.Equal("Yes", Get<GameObject>(message, "confirmBtnGO").GetComponentInChildren<UILabel>().text);
+		Assert.Equal("No", Get<GameObject>(message, "cancelBtnGO").GetComponentInChildren<UILabel>().text);
 
 		BasicPopup reward = manager.ShowPopup(PopupType.Reward, r => second.Add(r));
 		Assert.Equal((int)PopupType.Reward * 100 + 1, reward.showTicket);
@@ -150,7 +69,7 @@ public class PopupTests
 		Assert.True(reward == null);
 		Assert.Equal(1, manager.NumOfPopupOnTop());
 
-		Click(Part(message, "confirmBtnGO"));
+		Click(Get<GameObject>(message, "confirmBtnGO"));
 		Assert.Equal(PopupResponse.Confirm, first[1]);
 		Assert.False(manager.IsShowing);
 		Wait(0.4f);
@@ -167,11 +86,11 @@ public class PopupTests
 
 		BasicPopup popup = manager.ShowPopup(PopupType.Message, r => responses.Add(r));
 		Wait(0.4f);
-		Click(Part(popup, "cancelBtnGO"));
+		Click(Get<GameObject>(popup, "cancelBtnGO"));
 		Wait(0.4f);
 		popup = manager.ShowPopup(PopupType.Message, r => responses.Add(r));
 		Wait(0.4f);
-		Click(Part(popup, "closeBtnGO"));
+		Click(Get<GameObject>(popup, "closeBtnGO"));
 		Wait(0.4f);
 		Assert.Equal(new[] { PopupResponse.FinishShow, PopupResponse.Cancel, PopupResponse.FinishHide,
 			PopupResponse.FinishShow, PopupResponse.Close, PopupResponse.FinishHide }, responses);
@@ -214,7 +133,7 @@ public class PopupTests
 			popup.useSysFont = true;
 			foreach (string part in new[] { "titleObject", "messageObject", "confirmBtnGO", "cancelBtnGO" })
 			{
-				GameObject label = Part(popup, part).GetComponentsInChildren<UILabel>(true)[0].gameObject;
+				GameObject label = Get<GameObject>(popup, part).GetComponentsInChildren<UILabel>(true)[0].gameObject;
 				UnityEngine.Object.Destroy(label.GetComponent<UILabel>());
 				label.AddComponent<UISysFontLabel>();
 			}
@@ -224,10 +143,10 @@ public class PopupTests
 			new Hashtable { { "Title", "T" }, { "Message", "M" }, { "MessageScale", "30,1" }, { "ConfirmButtonLabel", "txt_No" } });
 		Wait(0.4f);
 
-		Assert.Equal("T", Part(shown, "titleObject").GetComponent<UISysFontLabel>().Text);
-		Assert.Equal(30, Part(shown, "messageObject").GetComponent<UISysFontLabel>().FontSize);
-		Assert.Equal("No", Part(shown, "confirmBtnGO").GetComponentInChildren<UISysFontLabel>().Text);
-		Assert.Equal("No", Part(shown, "cancelBtnGO").GetComponentInChildren<UISysFontLabel>().Text);
+		Assert.Equal("T", Get<GameObject>(shown, "titleObject").GetComponent<UISysFontLabel>().Text);
+		Assert.Equal(30, Get<GameObject>(shown, "messageObject").GetComponent<UISysFontLabel>().FontSize);
+		Assert.Equal("No", Get<GameObject>(shown, "confirmBtnGO").GetComponentInChildren<UISysFontLabel>().Text);
+		Assert.Equal("No", Get<GameObject>(shown, "cancelBtnGO").GetComponentInChildren<UISysFontLabel>().Text);
 	}
 
 	[Fact]
@@ -260,8 +179,8 @@ public class PopupTests
 		List<PopupResponse> responses = new List<PopupResponse>();
 		BasicPopup dialog = Manager.PopupManager.ShowPopup(PopupType.Dialog, r => responses.Add(r), new Hashtable {
 			{ "MessageList", new Hashtable { { "1", "txt_Tutorial02" }, { "2", "txt_StageNum" } } }, { "MessageVOList", new Hashtable { { "1", "story01_1" } } } });
-		UILabel text = Part(dialog, "messageObject").GetComponent<UILabel>();
-		GameObject confirm = Part(dialog, "confirmBtnGO");
+		UILabel text = Get<GameObject>(dialog, "messageObject").GetComponent<UILabel>();
+		GameObject confirm = Get<GameObject>(dialog, "confirmBtnGO");
 		Wait(0.4f);
 
 		Assert.InRange(text.text.Length, 1, 5);	// typing
@@ -310,7 +229,7 @@ public class PopupTests
 			foreach (TweenPosition t in tweens) t.enabled = false;
 			object[] fields = { "charSprite", face, "charTween", tweens[0], "dialogBox", tweens[1],
 				"nextButton", Button(tutorial.gameObject, "Next").AddComponent<UIButton>(), "nextButtonLabel", Child<UILabel>(tutorial.gameObject, "NextLabel") };
-			for (int i = 0; i < fields.Length; i += 2) Set(tutorial, (string)fields[i], fields[i + 1]);
+			Set(tutorial, fields);
 			return new BasicPopup[] { tutorial };
 		});
 		List<PopupResponse> responses = new List<PopupResponse>();
@@ -323,7 +242,7 @@ public class PopupTests
 			Assert.Equal(step == "Tutorial01" ? -124f : 124f, face.localPosition.x);
 			Assert.Equal(step == "Tutorial01" ? "tutor_face01" : "tutor_face02", face.GetComponent<UISprite>().spriteName);
 			Assert.Equal(step == "Tutorial01" ? -200f : 150f, popup.transform.Find("DialogBox").localPosition.y);
-			Assert.Equal(step == "Tutorial01" ? "Welcome, Knight! Tap an ally to summon it." : "Protect the portal!", Part(popup, "messageObject").GetComponent<UILabel>().text);
+			Assert.Equal(step == "Tutorial01" ? "Welcome, Knight! Tap an ally to summon it." : "Protect the portal!", Get<GameObject>(popup, "messageObject").GetComponent<UILabel>().text);
 			Assert.Equal(step == "Tutorial01" ? "Next" : "OK", popup.transform.Find("NextLabel").GetComponent<UILabel>().text);
 			Click(popup.transform.Find("Next").gameObject);
 		}
@@ -349,11 +268,11 @@ public class PopupTests
 			Set(info, "gemLabel", Child<UILabel>(info.gameObject, "Gems"));
 			Set(info, "coinLabel", Child<UILabel>(info.gameObject, "Coins"));
 			TransferPackage package = Child<TransferPackage>(p, "TransferPackage");
-			package.gameObject.AddComponent<BoxCollider>();
+			package.gameObject.AddComponent<Collider>();
 			Set(package, "gemLabel", Child<UILabel>(package.gameObject, "Gems"));
 			Set(package, "coinLabel", Child<UILabel>(package.gameObject, "Coins"));
 			object[] fields = { "coinInfo", info, "transferPackage", package, "package", Child<UITable>(transfer.gameObject, "Packages").transform };
-			for (int i = 0; i < fields.Length; i += 2) Set(transfer, (string)fields[i], fields[i + 1]);
+			Set(transfer, fields);
 			return new BasicPopup[] { transfer, Popup<MessagePopup>(p, PopupType.Message), Popup<RewardPopup>(p, PopupType.Shop) };
 		});
 		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
@@ -374,7 +293,7 @@ public class PopupTests
 		Assert.Equal(new[] { 0, 2200 }, new[] { profile.Gems, profile.Coins });
 		BasicPopup notEnough = Manager.PopupManager.GetPopupByType(PopupType.Message);
 		Wait(0.4f);
-		Click(Part(notEnough, "confirmBtnGO"));
+		Click(Get<GameObject>(notEnough, "confirmBtnGO"));
 		Wait(0.4f);
 		Assert.NotNull(Manager.PopupManager.GetPopupByType(PopupType.Shop));
 	}

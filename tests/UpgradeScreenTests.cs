@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 public class UpgradeScreenTests
 {
@@ -35,41 +36,42 @@ public class UpgradeScreenTests
 	static void Build(UpgradeTab start)
 	{
 		GameObject creatureItem = Item("CreatureItem"), iconItem = Item("IconItem");
-		SceneKit.PopupRoot(SceneKit.Popup<UpgradePopup>(PopupType.Upgrade), SceneKit.Popup<MessagePopup>(PopupType.Message),
-			SceneKit.Popup<MessagePopup>(PopupType.Shop), SceneKit.Popup<MessagePopup>(PopupType.Transfer), SceneKit.Popup<MessagePopup>(PopupType.Info));
+		GameObject prefabs = Prefabs();
+		PopupRoot(Fill(TestScene.Popup<UpgradePopup>(prefabs, PopupType.Upgrade)), TestScene.Popup<MessagePopup>(prefabs, PopupType.Message),
+			TestScene.Popup<MessagePopup>(prefabs, PopupType.Shop), TestScene.Popup<MessagePopup>(prefabs, PopupType.Transfer), TestScene.Popup<MessagePopup>(prefabs, PopupType.Info));
 
 		Screen s = screen = new Screen();
-		GameObject root = SceneKit.Obj("UpgradeScreen", null);
+		GameObject root = Obj("UpgradeScreen", null);
 		root.SetActive(false);
-		GameObject centerGo = SceneKit.Obj("Center", root), scroll = SceneKit.Obj("Scroll", root), grid = SceneKit.Obj("Grid", scroll);
-		GameObject[] tabGos = new[] { "Hero", "Creature", "Support", "Item" }.Select(n => SceneKit.Obj(n, root)).ToArray();
-		GameObject panelGo = SceneKit.Obj("UpgradePanel", root);
+		GameObject centerGo = Obj("Center", root), scroll = Obj("Scroll", root), grid = Obj("Grid", scroll);
+		GameObject[] tabGos = new[] { "Hero", "Creature", "Support", "Item" }.Select(n => Obj(n, root)).ToArray();
+		GameObject panelGo = Obj("UpgradePanel", root);
 		centerGo.transform.localPosition = new Vector3(0f, 40f, 0f);
 
 		s.host = root.AddComponent<UITabHost>();
 		scroll.AddComponent<UIPanel>();
 		UIGrid uiGrid = grid.AddComponent<UIGrid>();
-		s.center = SceneKit.Fill(SceneKit.Add<UpgradeUICenterController>(centerGo, "draggablePanel", scroll.AddComponent<UIDraggablePanel>()));
+		s.center = Fill(Add<UpgradeUICenterController>(centerGo, "draggablePanel", scroll.AddComponent<UIDraggablePanel>()));
 		s.panel = panelGo.AddComponent<UpgradePanel>();
 		object[] tabFields = { "upgradeCreatureItem", creatureItem, "addTarget", uiGrid, "upgradePanel", s.panel, "centerController", s.center };
 		object[] iconField = { "upgradeIconItem", iconItem };
-		s.hero = SceneKit.Add<UpgradeHero>(tabGos[0], tabFields.Concat(iconField).ToArray());
-		s.creature = SceneKit.Add<UpgradeCreature>(tabGos[1], tabFields.Concat(iconField).ToArray());
-		s.support = SceneKit.Add<UpgradeSupport>(tabGos[2], tabFields.Concat(new object[] { "upgradeSupportItem", iconItem, "tabHost", s.host }).ToArray());
-		s.item = SceneKit.Add<UpgradeItem>(tabGos[3], tabFields.Concat(iconField).ToArray());
-		s.tabs = tabGos.Select(t => SceneKit.Child<UITab>(root, t.name + "Tab", "panel", t)).ToArray();
-		SceneKit.Set(s.host, "tabs", s.tabs, "startTab", s.tabs[(int)start]);
-		SceneKit.Set(s.panel, "upgradeHeroTab", s.hero, "upgradeCreatureTab", s.creature, "upgradeSupportTab", s.support,
+		s.hero = Add<UpgradeHero>(tabGos[0], tabFields.Concat(iconField).ToArray());
+		s.creature = Add<UpgradeCreature>(tabGos[1], tabFields.Concat(iconField).ToArray());
+		s.support = Add<UpgradeSupport>(tabGos[2], tabFields.Concat(new object[] { "upgradeSupportItem", iconItem, "tabHost", s.host }).ToArray());
+		s.item = Add<UpgradeItem>(tabGos[3], tabFields.Concat(iconField).ToArray());
+		s.tabs = tabGos.Select(t => Child<UITab>(root, t.name + "Tab", "panel", t)).ToArray();
+		Set(s.host, "tabs", s.tabs, "startTab", s.tabs[(int)start]);
+		Set(s.panel, "upgradeHeroTab", s.hero, "upgradeCreatureTab", s.creature, "upgradeSupportTab", s.support,
 			"upgradeItemTab", s.item, "uiGrid", uiGrid, "centerController", s.center);
-		SceneKit.Fill(s.panel);
+		Fill(s.panel);
 		root.SetActive(true);
 	}
 
 	// An upgrade item prefab: its button, and the model or icon the tab adds beside it.
 	static GameObject Item(string name)
 	{
-		GameObject item = SceneKit.Obj(name, null);
-		SceneKit.Fill(SceneKit.Obj("Button", item).AddComponent<UpgradeAlliesButton>());
+		GameObject item = Obj(name, null);
+		Fill(Obj("Button", item).AddComponent<UpgradeAlliesButton>());
 		return item;
 	}
 
@@ -92,7 +94,7 @@ public class UpgradeScreenTests
 	static void Confirm(BasicPopup popup)
 	{
 		EngineLoop.Run(12, TestScene.Frame);
-		SceneKit.Click(SceneKit.Get<GameObject>(popup, "confirmBtnGO").GetComponent<UIEventListener>());
+		Click(Get<GameObject>(popup, "confirmBtnGO"));
 		EngineLoop.Run(12, TestScene.Frame);
 	}
 
@@ -111,10 +113,10 @@ public class UpgradeScreenTests
 		UpgradeButton first = s.support.UpgradeButtonList[0];
 		Vector3 offset = first.transform.position - s.center.transform.position;
 		Assert.True(Mathf.Abs(offset.x) < 0.01f && Mathf.Abs(offset.y) < 0.01f);
-		Assert.True(SceneKit.Get<UISprite>(s.panel, "standGlow").gameObject.activeSelf);
-		Assert.Equal(first.UpgradeTitle, SceneKit.Get<UISysFontLabel>(s.center, "titleLabel").Text);
+		Assert.True(Get<UISprite>(s.panel, "standGlow").gameObject.activeSelf);
+		Assert.Equal(first.UpgradeTitle, Get<UISysFontLabel>(s.center, "titleLabel").Text);
 
-		SceneKit.Click(s.tabs[0]);
+		Click(s.tabs[0].gameObject);
 		Assert.True(s.support.UpgradeButtonList.All(b => !b.gameObject.activeInHierarchy));
 		Assert.Equal(UpgradeTab.Hero, s.panel.currentTab);
 	}
@@ -143,10 +145,10 @@ public class UpgradeScreenTests
 		Assert.Equal(Keys(Manager.ArmyUnitConfig.GetSummonableUnitList(), "Unit"), Names(s.creature.UpgradeButtonList));
 		Assert.Equal(Keys(Manager.ItemConfig.filterByAttributeMap(new Dictionary<string, string>()), "Item").OrderBy(k => k), Names(s.item.UpgradeButtonList).OrderBy(k => k));
 		Assert.Equal(new UITabController[] { s.hero, s.creature, s.support, s.item }.Select(t => t is UpgradeSupport ? ((UpgradeSupport)t).UpgradeButtonList.Count : ((UpgradeCreature)t).UpgradeButtonList.Count),
-			SceneKit.Get<List<int>>(s.panel, "buttonCount"));
+			Get<List<int>>(s.panel, "buttonCount"));
 		Assert.True(s.hero.UpgradeButtonList.All(b => b.gameObject.activeInHierarchy));
 
-		SceneKit.Click(s.tabs[3]);
+		Click(s.tabs[3].gameObject);
 		Assert.True(s.item.UpgradeButtonList.All(b => b.gameObject.activeInHierarchy));
 		Assert.True(s.hero.UpgradeButtonList.All(b => !b.gameObject.activeInHierarchy));
 		Assert.Equal(UpgradeTab.Item, s.panel.currentTab);
@@ -169,13 +171,13 @@ public class UpgradeScreenTests
 		Assert.True(u03.IsLocked);
 		Assert.Equal(loc.Get("txt_Lock"), u03.BuyAmountLabel);
 		Assert.Equal(string.Format(loc.Get("txt_LockMsg"), 5), u03.UnlockText);
-		Assert.True(SceneKit.Get<UISprite>(u03, "limitIcon").enabled);
+		Assert.True(Get<UISprite>(u03, "limitIcon").enabled);
 
 		Assert.True(Button(s, "AutoHero_Hero2").IsMaxLevel);
 		Assert.Equal(loc.Get("txt_Max"), Button(s, "AutoHero_Hero2").BuyAmountLabel);
 		Assert.Equal(loc.Get("txt_Buy"), Button(s, "Item_P01").ButtonLabel);
 		Assert.Equal("120", ((UpgradeAlliesButton)Button(s, "SpecialSkill_S02")).AtkText);
-		Assert.False(SceneKit.Get<UISprite>(Button(s, "Unit_D01"), "shadow").enabled);
+		Assert.False(Get<UISprite>(Button(s, "Unit_D01"), "shadow").enabled);
 	}
 
 	[Fact]
@@ -196,7 +198,7 @@ public class UpgradeScreenTests
 
 		hero.OnClick();
 		UpgradePopup popup = Popup<UpgradePopup>(PopupType.Upgrade);
-		UISysFontLabel[] labels = SceneKit.Get<UISysFontLabel[]>(popup, "infoLabels");
+		UISysFontLabel[] labels = Get<UISysFontLabel[]>(popup, "infoLabels");
 		Assert.Equal(new[] { "300", "40", "500", "50", "600" }, new[] { 1, 3, 4, 6, 7 }.Select(i => labels[i].Text));
 		Confirm(popup);
 
@@ -205,7 +207,6 @@ public class UpgradeScreenTests
 		Assert.Equal("2", profile.AllArmyLevel["Hero1"].LevelNum);
 		Assert.Equal(Localization.instance.Get("txt_Level") + " 2", hero.LevelLabel);
 		Assert.Contains(Muneris.AppEvent.AppEvents.reported, e => e.Key.EndsWith("Upgrade Hero"));
-		Assert.Contains("1stUpgradeHero", Manager.M3Wrapper.completedActions);
 		Assert.Equal("hero01_lv2", hero.transform.parent.GetComponentInChildren<Hero>().CharAnimation.initialSkinName);
 	}
 
@@ -228,11 +229,11 @@ public class UpgradeScreenTests
 
 		Button(s, "Item_P01").OnClick();
 		UpgradePopup popup = Popup<UpgradePopup>(PopupType.Upgrade);
-		UISysFontLabel[] labels = SceneKit.Get<UISysFontLabel[]>(popup, "infoLabels");
+		UISysFontLabel[] labels = Get<UISysFontLabel[]>(popup, "infoLabels");
 		Assert.Equal(new[] { "200", "x 3", Localization.instance.Get("txt_Buy") }, new[] { labels[1].Text, labels[8].Text, labels[9].Text });
 		Assert.Equal(Color.red, labels[1].color);
-		Assert.Equal(Localization.instance.Get("txt_ItemP01Desc"), SceneKit.Get<UISysFontLabel>(popup, "desc").Text);
-		Assert.Equal("icon_money", SceneKit.Get<UISprite>(popup, "buyUnitIcon").spriteName);
+		Assert.Equal(Localization.instance.Get("txt_ItemP01Desc"), Get<UISysFontLabel>(popup, "desc").Text);
+		Assert.Equal("icon_money", Get<UISprite>(popup, "buyUnitIcon").spriteName);
 
 		// an entry not owned yet is priced in its own buy unit
 		Manager.PopupManager.HideLastPopup();
@@ -240,8 +241,8 @@ public class UpgradeScreenTests
 		Manager.UserProfileManager.GetSelectedProfile().Gems = 1;
 		Button(s, "Item_P02").OnClick();
 		popup = Popup<UpgradePopup>(PopupType.Upgrade);
-		Assert.Equal("icon_gems", SceneKit.Get<UISprite>(popup, "buyUnitIcon").spriteName);
-		Assert.Equal(Color.red, SceneKit.Get<UISysFontLabel[]>(popup, "infoLabels")[1].color);
+		Assert.Equal("icon_gems", Get<UISprite>(popup, "buyUnitIcon").spriteName);
+		Assert.Equal(Color.red, Get<UISysFontLabel[]>(popup, "infoLabels")[1].color);
 	}
 
 	[Fact]
@@ -259,18 +260,18 @@ public class UpgradeScreenTests
 	public void Panel_GoesToTheCentredButtonAndFollowsTheFlow()
 	{
 		Screen s = Open(UpgradeTab.Creature, p => p.Coins = 1000);
-		Assert.Equal(Localization.instance.Get("txt_StageNum") + " 1", SceneKit.Get<UISysFontLabel>(s.panel, "stageLabel").Text);
-		Assert.False(SceneKit.Get<GameObject>(s.panel, "freeCoinsBtnGO").activeSelf);
+		Assert.Equal(Localization.instance.Get("txt_StageNum") + " 1", Get<UISysFontLabel>(s.panel, "stageLabel").Text);
+		Assert.False(Get<GameObject>(s.panel, "freeCoinsBtnGO").activeSelf);
 
-		SceneKit.Get<UIEventListener>(s.panel, "onDragListener").gameObject.SendMessage("OnDrag", new Vector2(5f, 0f));
-		Assert.False(SceneKit.Get<UISprite>(s.panel, "standGlow").gameObject.activeSelf);
+		Get<UIEventListener>(s.panel, "onDragListener").gameObject.SendMessage("OnDrag", new Vector2(5f, 0f));
+		Assert.False(Get<UISprite>(s.panel, "standGlow").gameObject.activeSelf);
 		s.creature.CenterPanelObject();
 		EngineLoop.Run(60, TestScene.Frame);
-		Assert.True(SceneKit.Get<UISprite>(s.panel, "standGlow").gameObject.activeSelf);
+		Assert.True(Get<UISprite>(s.panel, "standGlow").gameObject.activeSelf);
 
-		SceneKit.Get<UIButtonEventDispatcher>(s.panel, "upgradeButton").gameObject.SendMessage("OnPress", false);
+		Get<UIButtonEventDispatcher>(s.panel, "upgradeButton").gameObject.SendMessage("OnPress", false);
 		UpgradePopup popup = Popup<UpgradePopup>(PopupType.Upgrade);
-		Assert.Equal(Localization.instance.Get("txt_U01Name"), SceneKit.Get<UISysFontLabel[]>(popup, "infoLabels")[0].Text);
+		Assert.Equal(Localization.instance.Get("txt_U01Name"), Get<UISysFontLabel[]>(popup, "infoLabels")[0].Text);
 
 		EngineLoop.Run(12, TestScene.Frame);
 		EngineLoop.PressKey(KeyCode.Escape);

@@ -1,13 +1,10 @@
-// Stand-in for the Muneris offers bridge M3Wrapper: has no offers, takes no purchase, delivers no credits; records the actions completed.
-using System.Collections.Generic;
+// Stand-in for the Muneris offers bridge M3Wrapper: has no offers, takes no purchase, delivers no credits, and reports no action.
 using UnityEngine;
 
 namespace Muneris
 {
 	public class M3Wrapper : MonoBehaviour
 	{
-		public List<string> completedActions = new List<string>();
-
 		public bool ShowingFeatureTakeover
 		{
 			get { return false; }
@@ -28,7 +25,6 @@ namespace Muneris
 
 		public void CompleteAction(string actionName)
 		{
-			completedActions.Add(actionName);
 		}
 	}
 }

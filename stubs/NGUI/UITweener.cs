@@ -54,7 +54,7 @@ public abstract class UITweener : MonoBehaviour
 		enabled = false;
 		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
 		{
-			eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
+			eventReceiver.SendMessage(callWhenFinished, this);
 		}
 	}
 

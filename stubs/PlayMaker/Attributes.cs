@@ -1,4 +1,4 @@
-// Stand-in for PlayMaker's action attributes: they hold their values and do nothing else.
+// Stand-in for PlayMaker's action attributes: they mark the actions and fields and do nothing else.
 using System;
 
 namespace HutongGames.PlayMaker
@@ -7,25 +7,18 @@ namespace HutongGames.PlayMaker
 	{
 		public ActionCategoryAttribute(ActionCategory category)
 		{
-			Category = category.ToString();
 		}
 
 		public ActionCategoryAttribute(string category)
 		{
-			Category = category;
 		}
-
-		public string Category { get; private set; }
 	}
 
 	public class TooltipAttribute : Attribute
 	{
 		public TooltipAttribute(string text)
 		{
-			Text = text;
 		}
-
-		public string Text { get; private set; }
 	}
 
 	public class RequiredFieldAttribute : Attribute
@@ -36,22 +29,13 @@ namespace HutongGames.PlayMaker
 	{
 		public CheckForComponentAttribute(Type type)
 		{
-			Type = type;
 		}
-
-		public Type Type { get; private set; }
 	}
 
 	public class HasFloatSliderAttribute : Attribute
 	{
 		public HasFloatSliderAttribute(float minValue, float maxValue)
 		{
-			MinValue = minValue;
-			MaxValue = maxValue;
 		}
-
-		public float MinValue { get; private set; }
-
-		public float MaxValue { get; private set; }
 	}
 }

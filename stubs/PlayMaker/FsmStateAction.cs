@@ -7,11 +7,6 @@ namespace HutongGames.PlayMaker
 	{
 		public Fsm Fsm { get; set; }
 
-		public GameObject Owner
-		{
-			get { return Fsm != null ? Fsm.Owner : null; }
-		}
-
 		public bool Finished { get; set; }
 
 		public virtual void Reset()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: the component side of the engine, with coroutines and Invoke.
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: the component side of the engine, with coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,18 +30,14 @@ namespace UnityEngine
 		}
 
 		public Collider collider { get { return owner.collider; } }
-		public Renderer renderer { get { return owner.renderer; } }
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component

@@ -6,10 +6,6 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		public TextAsset() : this("")
-		{
-		}
-
 		public TextAsset(string text)
 		{
 			this.text = text;
@@ -24,9 +20,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float orthographicSize = 1f;
-		public float depth;
-
 		public static Camera main
 		{
 			get
@@ -51,8 +44,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop;
 
 		public bool isPlaying { get; private set; }
 
@@ -63,10 +54,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-	}
-
-	public class BoxCollider : Collider
-	{
 	}
 
 	public class Renderer : Component

@@ -28,11 +28,6 @@ namespace UnityEngine
 			EngineLoop.objects.Add(this);
 		}
 
-		public GameObject(string name, params Type[] types) : this(name)
-		{
-			foreach (Type t in types) AddComponent(t);
-		}
-
 		internal GameObject(string name, Transform template) : this(name)
 		{
 			ownTransform.localPosition = template.localPosition;
@@ -176,31 +171,15 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName)
 		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+			SendMessage(methodName, null);
 		}
 
 		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			foreach (Component c in components.ToArray())
 			{
 				if (c is MonoBehaviour) EngineLoop.Call(c, methodName, value);
 			}
 		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-	}
-
-	public enum SendMessageOptions
-	{
-		RequireReceiver,
-		DontRequireReceiver,
 	}
 }

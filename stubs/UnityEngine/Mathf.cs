@@ -19,9 +19,7 @@ namespace UnityEngine
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
@@ -49,7 +47,7 @@ namespace UnityEngine
 		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
-	// Evaluates its keys linearly.
+	// Holds its keys in time order.
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
@@ -64,21 +62,6 @@ namespace UnityEngine
 			list.Insert(index, key);
 			keys = list.ToArray();
 			return index;
-		}
-
-		public float Evaluate(float time)
-		{
-			if (keys == null || keys.Length == 0) return 0f;
-			if (time <= keys[0].time) return keys[0].value;
-			for (int i = 1; i < keys.Length; i++)
-			{
-				if (time <= keys[i].time)
-				{
-					Keyframe a = keys[i - 1], b = keys[i];
-					return a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
-				}
-			}
-			return keys[keys.Length - 1].value;
 		}
 	}
 }

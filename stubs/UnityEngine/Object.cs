@@ -64,18 +64,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = Instantiate(original);
-			Transform t = copy is GameObject ? ((GameObject)copy).transform : copy is Component ? ((Component)copy).transform : null;
-			if (t != null)
-			{
-				t.position = position;
-				t.rotation = rotation;
-			}
-			return copy;
-		}
-
 		public static void Destroy(Object obj)
 		{
 			if (IsNull(obj)) return;
@@ -102,11 +90,6 @@ namespace UnityEngine
 			{
 				obj.destroyed = true;
 			}
-		}
-
-		public static void Destroy(Object obj, float t)
-		{
-			Destroy(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -181,7 +164,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					f.SetValue(target, Remap(f.GetValue(source), map));
 				}
 			}

@@ -39,19 +39,7 @@ namespace UnityEngine
 			set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
 		}
 
-		public Quaternion rotation
-		{
-			get { return localRotation; }
-			set { localRotation = value; }
-		}
-
 		public Vector3 eulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
 		{
 			get { return localRotation.eulerAngles; }
 			set { localRotation = Quaternion.Euler(value); }
@@ -60,11 +48,6 @@ namespace UnityEngine
 		public Transform root
 		{
 			get { return parentTransform == null ? this : parentTransform.root; }
-		}
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
 		}
 
 		public Transform Find(string name)
@@ -86,11 +69,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			return point - position;
-		}
-
-		public Vector3 TransformPoint(Vector3 point)
-		{
-			return point + position;
 		}
 
 		public IEnumerator GetEnumerator()

@@ -63,6 +63,6 @@ public class iTween : MonoBehaviour
 		if (string.IsNullOrEmpty(method)) return;
 		GameObject receiver = args[targetKey] as GameObject;
 		if (receiver == null) receiver = gameObject;
-		receiver.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
+		receiver.SendMessage(method, value);
 	}
 }
