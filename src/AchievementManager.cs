@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The Manager object's achievement service; the map achievements are in AchievementConfiguration.
+/// A component of the Manager object that Manager.AchManager hands out; it holds nothing and does nothing.
 /// </summary>
 public class AchievementManager : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The Manager object's panel service; the screens reach it through Manager.PanelManager.
+/// A component of the Manager object that Manager.PanelManager hands out; it holds nothing and does nothing.
 /// </summary>
 public class PanelManager : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The Manager object's version service; the version text is Manager.Version.
+/// A component of the Manager object that Manager.VersionControl hands out; it holds nothing and does nothing.
 /// </summary>
 public class VersionControl : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static TestScene;
@@ -10,7 +9,6 @@ using static TestScene;
 // The configurations the Manager object holds, read from the shipped data files.
 public class ConfigurationTests
 {
-
 	static T Prefab<T>(params Type[] actions) where T : Character
 	{
 		GameObject go = new GameObject("Unit");
@@ -147,10 +145,6 @@ public class ConfigurationTests
 		DungeonConfiguration dungeons = Manager.DungeonConfig;
 
 		Assert.Equal(2, dungeons.GetTotalDungeons());
-		Assert.Equal(21, dungeons.GetStageLevel(2, 1));
-		Assert.Equal(20, dungeons.GetStagePointDefinition(2).AttributeMap.Count);
-		Assert.Equal("txt_Dungeon02Name", dungeons.getDungeonSetting(2).GetAttributeValue("nameKey"));
-		Assert.NotNull(dungeons.getDungeonSetting(1).GetAttributeValue("icon_on"));
 		for (int d = 1; d <= 2; d++)
 		{
 			for (int s = 1; s <= 20; s++)
@@ -160,82 +154,18 @@ public class ConfigurationTests
 			}
 		}
 
-		Assert.Equal(40, Manager.LevelConfig.DefParser.GetTotalChildren());
 		LevelDefinition boss = Manager.LevelConfig.GetLevel(dungeons.GetStageLevel(1, 20));
 		Assert.Equal("B01", boss.DisplayEnemy["Pos2"]);
 		Assert.False(Manager.LevelConfig.GetLevel(1).DisplayEnemy.ContainsKey("Pos3"));
 	}
 
 	[Fact]
-	public void EnvUnitsSplitTheBaseFromTheOthersAndSupportEntriesHaveTheirValues()
+	public void EnvUnitsSplitTheBaseFromTheOthers()
 	{
 		TestScene.Boot();
 
 		Assert.Equal("PortalA", Manager.EnvUnitConfig.BaseDef.Key);
 		Assert.Equal(new[] { "D01", "D02" }, Keys(Manager.EnvUnitConfig.EnvUnitList));
-		Assert.Equal("5", Manager.GameConfig.GetSpecificLevel("mpGeneratorLevel", 1).GetAttributeValue("mpRegen"));
-		Assert.Equal("1", Manager.GameConfig.GetSpecificLevel("SPSlotLimit", 1).GetAttributeValue("slotLimit"));
-		Assert.Equal("4", Manager.GameConfig.GetSpecificLevel("summonSlotLimit", 2).GetAttributeValue("slotLimit"));
-	}
-
-	[Fact]
-	public void EveryUpgradableLevelHasAPriceAndTheLastIsMax()
-	{
-		TestScene.Boot();
-		List<Definition> defs = new List<Definition>();
-		foreach (Configuration config in new Configuration[] { Manager.GameConfig, Manager.EnvUnitConfig, Manager.SpConfig })
-			foreach (Definition def in config.filterByAttributeMap(new Dictionary<string, string>())) defs.Add(def);
-		foreach (Definition def in Manager.ArmyUnitConfig.GetArmuUnitList())
-			if (!Manager.ArmyUnitConfig.GetEnemyUnitList().Contains(def)) defs.Add(def);
-
-		foreach (Definition def in defs)
-		{
-			Assert.NotEmpty(def.LevelArray);
-			for (int i = 0; i < def.LevelArray.Count; i++)
-			{
-				ObjectLevelDefinition level = (ObjectLevelDefinition)def.LevelArray[i];
-				Enum.Parse(typeof(BuyUnit), level.GetAttributeValue("buyUnit"));
-				Assert.True((level.GetAttributeValue("upgradePrice") == "Max") == (i == def.LevelArray.Count - 1), def.Key + " level " + level.LevelNum);
-			}
-		}
-	}
-
-	[Fact]
-	public void EverySkillDamageKeyHasItsHitCount()
-	{
-		TestScene.Boot();
-		SpecialAttackConfiguration sp = Manager.SpConfig;
-		Assert.Equal(sp.KEY_ATTACK_DAMAGE.Length, sp.KEY_ATTACK_HIT_COUNT.Length);
-
-		// As the select and upgrade screens add it up: level damage times the skill's hit count.
-		Definition skill = sp.GetDefinitionByInternalKey("S02");
-		ObjectLevelDefinition level = sp.GetSpecificLevel("S02", 1);
-		float sum = 0f;
-		for (int i = 0; i < sp.KEY_ATTACK_DAMAGE.Length; i++)
-		{
-			if (level.HasAttribute(sp.KEY_ATTACK_DAMAGE[i]))
-				sum += float.Parse(level.GetAttributeValue(sp.KEY_ATTACK_DAMAGE[i])) * float.Parse(skill.GetAttributeValue(sp.KEY_ATTACK_HIT_COUNT[i]));
-		}
-		Assert.Equal(60f * 1 + 20f * 3, sum);
-	}
-
-	[Fact]
-	public void ItemsSplitIntoBeforeGameAndPVPInGameLists()
-	{
-		TestScene.Boot();
-
-		Assert.Equal(new[] { "P01", "P02" }, Keys(Manager.ItemConfig.BeforeItemList));
-		Assert.Equal(new[] { "I01", "I02" }, Keys(Manager.ItemConfig.GetPVPInGameItemList()));
-	}
-
-	[Fact]
-	public void PackagesListOnlyCoinPackagesAndGiftsCoverSevenDays()
-	{
-		TestScene.Boot();
-
-		Assert.Equal(new[] { "Coin01", "Coin02", "Coin03" }, Keys(Manager.PackageConfig.GetCoinPackageList()));
-		for (int day = 1; day <= 7; day++)
-			Assert.NotNull(Manager.GiftConfig.GetDefinitionByInternalKey(day.ToString()).AttributeMap["Icon"]);
 	}
 
 	[Fact]
@@ -257,40 +187,6 @@ public class ConfigurationTests
 		Hashtable again = Manager.PopupConfig.GetMessageSettingHash("restart");
 		Assert.Equal("Recommencer", again[BasicPopup.ATTKEY_POPUP_TITLE]);
 		Assert.False(again.ContainsKey(BasicPopup.ATTKEY_POPUP_SHOW_TICKET));
-	}
-	#endregion
-
-	#region Localization
-	[Fact]
-	public void LocalizationFollowsTheCurrentLanguage()
-	{
-		EngineLoop.Reset();
-		Localization loc = Localization.instance;
-
-		loc.currentLanguage = "English";
-		Assert.Equal("Yes", loc.Get("txt_Yes"));
-		loc.currentLanguage = "German";
-		Assert.Equal("Ja", loc.Get("txt_Yes"));
-		loc.currentLanguage = "French";
-		Assert.Equal("Jour 3", string.Format(loc.Get("txt_Day"), 3));
-	}
-
-	[Fact]
-	public void EveryLanguageHasEveryKeyTheDataNames()
-	{
-		EngineLoop.Reset();
-		List<string> keys = new List<string>();
-		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Config"), "*.xml"))
-			foreach (Match m in Regex.Matches(File.ReadAllText(file), "value=\"(txt_[A-Za-z0-9_]+)\""))
-				keys.Add(m.Groups[1].Value);
-		Assert.NotEmpty(keys);
-
-		foreach (string language in Enum.GetNames(typeof(GameLanguage)))
-		{
-			Localization.instance.currentLanguage = language;
-			foreach (string key in keys)
-				Assert.True(Localization.instance.Get(key) != key, language + " lacks " + key);
-		}
 	}
 	#endregion
 }

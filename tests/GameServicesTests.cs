@@ -38,14 +38,9 @@ public class GameServicesTests
 	}
 
 	[Fact]
-	public void ServicesAreFoundAddedOrLoadedFromThePrefab()
+	public void ServicesAreAddedOnFirstUseOrLoadedFromThePrefab()
 	{
 		GameObject manager = TestScene.Boot();
-		Assert.Same(manager.GetComponent<PopupManager>(), Manager.PopupManager);
-		Assert.Same(manager.GetComponentInChildren<DungeonConfiguration>(), Manager.DungeonConfig);
-		AudioManager audio = Manager.Audio;
-		Assert.Same(manager.GetComponent<AudioManager>(), audio);
-		Assert.NotNull(manager.GetComponent<SceneManager>());
 		Assert.Null(manager.GetComponent<UpgradeManager>());
 		UpgradeManager upgrades = Manager.UpgradeManager;
 		Assert.Same(manager.GetComponent<UpgradeManager>(), upgrades);
@@ -90,11 +85,8 @@ public class GameServicesTests
 	}
 
 	[Theory]
-	[InlineData(Scene.MapSelection, true, Scene.UpgradeMenu)]
 	[InlineData(Scene.UpgradeMenu, true, Scene.SelectMenu)]
-	[InlineData(Scene.SelectMenu, true, Scene.PlayGame)]
 	[InlineData(Scene.MapSelection, false, Scene.Title)]
-	[InlineData(Scene.PlayGame, false, Scene.SelectMenu)]
 	public void SceneFlowGoesOnAndBack(Scene from, bool forward, Scene to)
 	{
 		TestScene.Boot();

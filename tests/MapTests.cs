@@ -38,6 +38,7 @@ public class MapTests
 		profile.CurrentDungeon = dungeon;
 		profile.CurrentStage = stage;
 		profile.LastMapPoint = lastMapPoint;
+		profile.GameMode = GamePlayMode.PVP;	// the map sets PVE
 		PopupTests.LoadLevelWithPopups(Scene.MapSelection, p => new BasicPopup[] { Popup<MessagePopup>(p, PopupType.Message) }, () =>
 		{
 			GameObject prefabs = new GameObject("MapPrefabs");

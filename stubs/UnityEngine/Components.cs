@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's assets and built-in components: TextAsset, AudioClip, Camera, AudioSource, Collider, Renderer; they hold values and draw or play nothing.
+// Stand-in for UnityEngine's assets, built-in components, SerializeField and GUI: TextAsset, AudioClip, Camera, AudioSource, Collider, Renderer; they hold values and draw or play nothing.
 using System;
 using System.Collections.Generic;
 
