@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Transform: the hierarchy and translation-only positions (world = parent's world + local).
+// Stand-in for UnityEngine.Transform: the hierarchy and translation-only positions (world = parent's world + local; a new parent keeps the world position).
 using System;
 using System.Collections;
 using System.Collections.Generic;
