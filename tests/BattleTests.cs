@@ -56,9 +56,10 @@ public class BattleTests
 		return action.Fsm.LastEvent;
 	}
 
+	// PlayMaker calls OnFixedUpdate only on an FSM whose actions asked for it.
 	static FsmEvent FixedUpdate(FsmStateAction action)
 	{
-		action.OnFixedUpdate();
+		if (action.Fsm.HandleFixedUpdate) action.OnFixedUpdate();
 		return action.Fsm.LastEvent;
 	}
 
@@ -67,7 +68,7 @@ public class BattleTests
 		for (int i = 0; i < Mathf.RoundToInt(seconds / Frame); i++)
 		{
 			EngineLoop.Step(Frame);
-			action.OnFixedUpdate();
+			FixedUpdate(action);
 		}
 	}
 
@@ -295,7 +296,7 @@ public class BattleTests
 		Assert.Equal(-1, drain.Fsm.GetFsmInt("HitCount").Value);
 
 		GameObject effect = Prefab("Effect", typeof(TailTargetEffect));
-		DrainMP tails = new DrainMP { gameObject = owner, isEffect = true, effectPrefab = effect, Fsm = drain.Fsm };
+		DrainMP tails = new DrainMP { gameObject = new FsmOwnerDefault(), isEffect = true, effectPrefab = effect, Fsm = drain.Fsm };
 		tails.Awake();
 		tails.OnEnter();
 		UnityEngine.Object[] flying = UnityEngine.Object.FindObjectsOfType(typeof(TailTargetEffect));
@@ -320,12 +321,12 @@ public class BattleTests
 		Set(action, "chaseHeroFloor", true);
 		action.CoolDown(action.interval);
 		FloorAttack attack = new FloorAttack();
-		attack.Reset();
 		attack.center = true;
 		attack.LoopToUpperFloor = true;
 		attack.sendIdleEvent = Go;
 		Play(attack, boss);
 		Transform root = boss.transform.parent;
+		Assert.Equal(new Vector3(-3000, 50, -200), root.localPosition);
 
 		attack.OnEnter();
 		Assert.Equal(new Vector3(0, 400, -200), root.localPosition);

@@ -57,6 +57,11 @@ namespace HutongGames.PlayMaker.Actions
 			stepBackwardEvent = null;
 		}
 
+        public override void Awake()
+        {
+            Fsm.HandleFixedUpdate = true;
+        }
+
 		public override void OnEnter()
 		{
             transform = base.Fsm.GetOwnerDefaultTarget(root).GetComponent<Transform>();

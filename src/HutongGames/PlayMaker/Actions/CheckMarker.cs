@@ -20,6 +20,11 @@ namespace HutongGames.PlayMaker.Actions
 			summoningEvent = null;
 		}
 
+        public override void Awake()
+        {
+            Fsm.HandleFixedUpdate = true;
+        }
+
 		public override void OnEnter()
 		{
 			GameObject go = base.Fsm.GetOwnerDefaultTarget(gameObject);

@@ -45,7 +45,8 @@ namespace HutongGames.PlayMaker.Actions
             noTargetsEvent = null;
 			cooldownEvent = null;
             meleeAttackEvent = null;
-            mightyAttack = null;
+            healingEvent = null;
+            mightyAttackEvent = null;
             powerAttackEvent = null;
             rangedAttackEvent = null;
 		}

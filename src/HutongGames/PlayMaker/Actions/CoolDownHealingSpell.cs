@@ -17,6 +17,11 @@ namespace HutongGames.PlayMaker.Actions
 			gameObject = null;
 		}
 
+        public override void Awake()
+        {
+            Fsm.HandleFixedUpdate = true;
+        }
+
 		public override void OnEnter()
 		{
 			GameObject go = base.Fsm.GetOwnerDefaultTarget(gameObject);

@@ -94,7 +94,7 @@ namespace HutongGames.PlayMaker.Actions
                     TailTargetEffect tailEffect = effect.GetComponent<TailTargetEffect>();
                     Vector3 homePortalPosition = unitManager.HomePortal.transform.parent.position;
                     tailEffect.transform.position = new Vector3(homePortalPosition.x, homePortalPosition.y+50, 0);
-                    Vector3 goPosition = gameObject.GameObject.Value.transform.parent.transform.position;
+                    Vector3 goPosition = base.Fsm.GetOwnerDefaultTarget(gameObject).transform.parent.transform.position;
                     tailEffect.TargetPosition = new Vector3(goPosition.x, goPosition.y+50, 0);
                     tailEffect.Delay = (i+1) * 0.15f;
                 }

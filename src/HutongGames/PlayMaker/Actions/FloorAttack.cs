@@ -26,7 +26,7 @@ namespace HutongGames.PlayMaker.Actions
         public FsmBool center;
         public int loopCount;
         public bool startLoop;
-        private Vector3 resetPos;
+        private Vector3 resetPos = new Vector3(-3000, 50, -200);
 
         public override void Reset()
 		{
@@ -94,7 +94,7 @@ namespace HutongGames.PlayMaker.Actions
         {
             if (loopCount > 0)
                 --loopCount;
-            else
+            else if (startLoop)
             {
                 startLoop = false;
                 bossAction.ResetCooldown();

@@ -38,6 +38,11 @@ namespace HutongGames.PlayMaker.Actions
             itemCoolDown = 0;
         }
 
+        public override void Awake()
+        {
+            Fsm.HandleFixedUpdate = true;
+        }
+
         public override void OnFixedUpdate()
         {
             itemCoolDown = Math.Max(itemCoolDown - Time.deltaTime, 0);
