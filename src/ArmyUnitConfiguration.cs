@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ArmyUnitConfiguration : Configuration, IConfiguration
 {
@@ -110,9 +111,9 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 				
 				Definition	meleeActionDef	= (actionsDef.ChildObjectMap["melee"] as Definition).ChildObjectMap["1"] as Definition;
 				
-				meleeAttack.Power			= float.Parse(meleeActionDef.GetAttributeValue("power"));
-				meleeAttack.CriticalRate	= float.Parse(meleeActionDef.GetAttributeValue("criticalRate"));
-				meleeAttack.interval		= float.Parse(meleeActionDef.GetAttributeValue("interval"));
+				meleeAttack.Power			= float.Parse(meleeActionDef.GetAttributeValue("power"), CultureInfo.InvariantCulture);
+				meleeAttack.CriticalRate	= float.Parse(meleeActionDef.GetAttributeValue("criticalRate"), CultureInfo.InvariantCulture);
+				meleeAttack.interval		= float.Parse(meleeActionDef.GetAttributeValue("interval"), CultureInfo.InvariantCulture);
 				meleeAttack.BuffDataList	= RetrieveBuffData(unitDef.Key, meleeActionDef);
 			}
 			
@@ -123,9 +124,9 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 				
 				Definition	rangedActionDef	= (actionsDef.ChildObjectMap["ranged"] as Definition).ChildObjectMap["1"] as Definition;
 				
-				rangedAttack.Power			= float.Parse(rangedActionDef.GetAttributeValue("power"));
-				rangedAttack.CriticalRate	= float.Parse(rangedActionDef.GetAttributeValue("criticalRate"));
-				rangedAttack.interval		= float.Parse(rangedActionDef.GetAttributeValue("interval"));
+				rangedAttack.Power			= float.Parse(rangedActionDef.GetAttributeValue("power"), CultureInfo.InvariantCulture);
+				rangedAttack.CriticalRate	= float.Parse(rangedActionDef.GetAttributeValue("criticalRate"), CultureInfo.InvariantCulture);
+				rangedAttack.interval		= float.Parse(rangedActionDef.GetAttributeValue("interval"), CultureInfo.InvariantCulture);
 				rangedAttack.BuffDataList	= RetrieveBuffData(unitDef.Key, rangedActionDef);
 			}
 			
@@ -136,9 +137,9 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 				
 				Definition	spellActionDef	= (actionsDef.ChildObjectMap["spell"] as Definition).ChildObjectMap["1"] as Definition;
 				
-				healingSpell.Power			= float.Parse(spellActionDef.GetAttributeValue("power"));
-				healingSpell.CriticalRate	= float.Parse(spellActionDef.GetAttributeValue("criticalRate"));
-				healingSpell.interval		= float.Parse(spellActionDef.GetAttributeValue("interval"));
+				healingSpell.Power			= float.Parse(spellActionDef.GetAttributeValue("power"), CultureInfo.InvariantCulture);
+				healingSpell.CriticalRate	= float.Parse(spellActionDef.GetAttributeValue("criticalRate"), CultureInfo.InvariantCulture);
+				healingSpell.interval		= float.Parse(spellActionDef.GetAttributeValue("interval"), CultureInfo.InvariantCulture);
 				healingSpell.BuffDataList	= RetrieveBuffData(unitDef.Key, spellActionDef);
 			}
 			
@@ -149,9 +150,9 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 				
 				Definition	spellActionDef	= (actionsDef.ChildObjectMap["spell"] as Definition).ChildObjectMap["3"] as Definition;
 				
-				powerAttack.Power			= float.Parse(spellActionDef.GetAttributeValue("power"));
-				powerAttack.CriticalRate	= float.Parse(spellActionDef.GetAttributeValue("criticalRate"));
-				powerAttack.interval		= float.Parse(spellActionDef.GetAttributeValue("interval"));
+				powerAttack.Power			= float.Parse(spellActionDef.GetAttributeValue("power"), CultureInfo.InvariantCulture);
+				powerAttack.CriticalRate	= float.Parse(spellActionDef.GetAttributeValue("criticalRate"), CultureInfo.InvariantCulture);
+				powerAttack.interval		= float.Parse(spellActionDef.GetAttributeValue("interval"), CultureInfo.InvariantCulture);
 				powerAttack.BuffDataList	= RetrieveBuffData(unitDef.Key, spellActionDef);
 			}
 			
@@ -162,9 +163,9 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 				
 				Definition	spellActionDef	= (actionsDef.ChildObjectMap["spell"] as Definition).ChildObjectMap["2"] as Definition;
 				
-				mightyAttack.Power				= float.Parse(spellActionDef.GetAttributeValue("power"));
-				mightyAttack.CriticalRate		= float.Parse(spellActionDef.GetAttributeValue("criticalRate"));
-				mightyAttack.interval			= float.Parse(spellActionDef.GetAttributeValue("interval"));
+				mightyAttack.Power				= float.Parse(spellActionDef.GetAttributeValue("power"), CultureInfo.InvariantCulture);
+				mightyAttack.CriticalRate		= float.Parse(spellActionDef.GetAttributeValue("criticalRate"), CultureInfo.InvariantCulture);
+				mightyAttack.interval			= float.Parse(spellActionDef.GetAttributeValue("interval"), CultureInfo.InvariantCulture);
 				mightyAttack.BuffDataList		= RetrieveBuffData(unitDef.Key, spellActionDef);
 			}
 			
@@ -175,21 +176,21 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 						
 				Definition	spellActionDef	= (actionsDef.ChildObjectMap["spell"] as Definition).ChildObjectMap["4"] as Definition;
 				
-				bossAction.Power			= float.Parse(spellActionDef.GetAttributeValue("power"));
-				bossAction.CriticalRate		= float.Parse(spellActionDef.GetAttributeValue("criticalRate"));
-				bossAction.interval			= float.Parse(spellActionDef.GetAttributeValue("interval"));
+				bossAction.Power			= float.Parse(spellActionDef.GetAttributeValue("power"), CultureInfo.InvariantCulture);
+				bossAction.CriticalRate		= float.Parse(spellActionDef.GetAttributeValue("criticalRate"), CultureInfo.InvariantCulture);
+				bossAction.interval			= float.Parse(spellActionDef.GetAttributeValue("interval"), CultureInfo.InvariantCulture);
 				bossAction.BuffDataList		= RetrieveBuffData(unitDef.Key, spellActionDef);
 			}
 			
 			// unit attributes
-			retVal.MaxHp			= float.Parse(unitDef.GetAttributeValue("maxLife"));
+			retVal.MaxHp			= float.Parse(unitDef.GetAttributeValue("maxLife"), CultureInfo.InvariantCulture);
 			retVal.Hp				= retVal.MaxHp;
 
 			if (retVal is Hero)
 			{
 				if(unitDef.AttributeMap.Contains("lifeRegenRate"))
 				{
-					(retVal as Hero).LifeRegenRate	= float.Parse(unitDef.GetAttributeValue("lifeRegenRate"));
+					(retVal as Hero).LifeRegenRate	= float.Parse(unitDef.GetAttributeValue("lifeRegenRate"), CultureInfo.InvariantCulture);
 				}
 			}
 			
@@ -197,11 +198,11 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 				retVal.Lane			= (Lanes)System.Enum.Parse(typeof(Lanes), unitDef.GetAttributeValue("lanes").ToUpper());
 			
 			
-			retVal.MoveSpeed		= float.Parse(unitDef.GetAttributeValue("moveSpeed"));
+			retVal.MoveSpeed		= float.Parse(unitDef.GetAttributeValue("moveSpeed"), CultureInfo.InvariantCulture);
 			
 			if(unitDef.AttributeMap["resistCritical"] != null)
 			{
-				retVal.ResistCritical	= float.Parse(unitDef.GetAttributeValue("resistCritical"));
+				retVal.ResistCritical	= float.Parse(unitDef.GetAttributeValue("resistCritical"), CultureInfo.InvariantCulture);
 			}
 						
 			Dictionary<string,float> dropList = new Dictionary<string,float>();
@@ -210,7 +211,7 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 				Definition	dropListDef = unitDef.ChildObjectMap[KEY_DROP_ITEM_LIST] as Definition;
 				foreach(string itemKey in dropListDef.AttributeMap.Keys)
 				{
-					dropList.Add(itemKey, float.Parse( (string)dropListDef.AttributeMap[itemKey]));
+					dropList.Add(itemKey, float.Parse( (string)dropListDef.AttributeMap[itemKey], CultureInfo.InvariantCulture));
 				}
 			}
 			
@@ -260,26 +261,26 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 			{
 				ObjectLevelDefinition	levelDef	= unitDef.LevelArray[level - 1] as ObjectLevelDefinition;
 				
-				retVal.MaxHp			= float.Parse(levelDef.GetAttributeValue("maxLife"));
+				retVal.MaxHp			= float.Parse(levelDef.GetAttributeValue("maxLife"), CultureInfo.InvariantCulture);
 				retVal.Hp				= retVal.MaxHp;
 				
 
 				if (retVal is Hero)
 				{
-					if(unitDef.AttributeMap.Contains("lifeRegenRate"))
+					if(levelDef.AttributeMap.Contains("lifeRegenRate"))
 					{
-						(retVal as Hero).LifeRegenRate	= float.Parse(unitDef.GetAttributeValue("lifeRegenRate"));
+						(retVal as Hero).LifeRegenRate	= float.Parse(levelDef.GetAttributeValue("lifeRegenRate"), CultureInfo.InvariantCulture);
 					}
 				}
 				
 				if (levelDef.GetAttributeValue("moveSpeed") != null)
 				{
-					retVal.MoveSpeed		= float.Parse(levelDef.GetAttributeValue("moveSpeed"));
+					retVal.MoveSpeed		= float.Parse(levelDef.GetAttributeValue("moveSpeed"), CultureInfo.InvariantCulture);
 				
 				}
 				if(levelDef.GetAttributeValue("resistCritical") != null)
 				{
-					retVal.ResistCritical	= float.Parse(levelDef.GetAttributeValue("resistCritical"));
+					retVal.ResistCritical	= float.Parse(levelDef.GetAttributeValue("resistCritical"), CultureInfo.InvariantCulture);
 					
 				}
 				
@@ -299,49 +300,49 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 				if (rangedAttack != null)
 				{
 					if (levelDef.GetAttributeValue("rangeAtkDamage") != null)
-							rangedAttack.Power			= float.Parse(levelDef.GetAttributeValue("rangeAtkDamage"));
+							rangedAttack.Power			= float.Parse(levelDef.GetAttributeValue("rangeAtkDamage"), CultureInfo.InvariantCulture);
 					
 					if (levelDef.GetAttributeValue("rangeAtkCritical") != null)
-							rangedAttack.CriticalRate		= float.Parse(levelDef.GetAttributeValue("rangeAtkCritical"));
+							rangedAttack.CriticalRate		= float.Parse(levelDef.GetAttributeValue("rangeAtkCritical"), CultureInfo.InvariantCulture);
 					
 					if (levelDef.GetAttributeValue("rangeAtkInterval") != null)
-					rangedAttack.interval			= float.Parse(levelDef.GetAttributeValue("rangeAtkInterval"));
+					rangedAttack.interval			= float.Parse(levelDef.GetAttributeValue("rangeAtkInterval"), CultureInfo.InvariantCulture);
 				}
 				
 				if (healingSpell != null)
 				{
 					if (levelDef.GetAttributeValue("rangeHeal") != null)
-							healingSpell.Power			= float.Parse(levelDef.GetAttributeValue("rangeHeal"));
+							healingSpell.Power			= float.Parse(levelDef.GetAttributeValue("rangeHeal"), CultureInfo.InvariantCulture);
 					
 					if (levelDef.GetAttributeValue("rangeHealCritical") != null)
-							healingSpell.CriticalRate	= float.Parse(levelDef.GetAttributeValue("rangeHealCritical"));
+							healingSpell.CriticalRate	= float.Parse(levelDef.GetAttributeValue("rangeHealCritical"), CultureInfo.InvariantCulture);
 					
 					if (levelDef.GetAttributeValue("rangeHealInterval") != null)
-							healingSpell.interval		= float.Parse(levelDef.GetAttributeValue("rangeHealInterval"));
+							healingSpell.interval		= float.Parse(levelDef.GetAttributeValue("rangeHealInterval"), CultureInfo.InvariantCulture);
 				}
 				
 				if (powerAttack != null)
 				{
 					if (levelDef.GetAttributeValue("powerAtkDamage") != null)
-							powerAttack.Power				= float.Parse(levelDef.GetAttributeValue("powerAtkDamage"));
+							powerAttack.Power				= float.Parse(levelDef.GetAttributeValue("powerAtkDamage"), CultureInfo.InvariantCulture);
 					
 					if (levelDef.GetAttributeValue("powerAtkCritical") != null)
-							powerAttack.CriticalRate		= float.Parse(levelDef.GetAttributeValue("powerAtkCritical"));
+							powerAttack.CriticalRate		= float.Parse(levelDef.GetAttributeValue("powerAtkCritical"), CultureInfo.InvariantCulture);
 					
 					if (levelDef.GetAttributeValue("powerAtkInterval") != null)
-							powerAttack.interval			= float.Parse(levelDef.GetAttributeValue("powerAtkInterval"));
+							powerAttack.interval			= float.Parse(levelDef.GetAttributeValue("powerAtkInterval"), CultureInfo.InvariantCulture);
 				}
 				
 				if (mightyAttack != null)
 				{
 					if (levelDef.GetAttributeValue("mightyAtkDamage") != null)
-							mightyAttack.Power				= float.Parse(levelDef.GetAttributeValue("mightyAtkDamage"));
+							mightyAttack.Power				= float.Parse(levelDef.GetAttributeValue("mightyAtkDamage"), CultureInfo.InvariantCulture);
 					
 					if (levelDef.GetAttributeValue("mightyAtkCritical") != null)
-							mightyAttack.CriticalRate		= float.Parse(levelDef.GetAttributeValue("mightyAtkCritical"));
+							mightyAttack.CriticalRate		= float.Parse(levelDef.GetAttributeValue("mightyAtkCritical"), CultureInfo.InvariantCulture);
 					
 					if (levelDef.GetAttributeValue("mightyAtkInterval") != null)
-							mightyAttack.interval			= float.Parse(levelDef.GetAttributeValue("mightyAtkInterval"));
+							mightyAttack.interval			= float.Parse(levelDef.GetAttributeValue("mightyAtkInterval"), CultureInfo.InvariantCulture);
 				}
 			}
 		}
@@ -358,7 +359,7 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 		float	retVal	= originalValue;
 		
 		if (levelDef.GetAttributeValue(key) != null)
-			retVal = float.Parse(levelDef.GetAttributeValue(key));
+			retVal = float.Parse(levelDef.GetAttributeValue(key), CultureInfo.InvariantCulture);
 		
 		return retVal;
 	}
@@ -378,8 +379,8 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 		{
 			Definition  statusDef	= buffMap[key] as Definition;
 
-			float       length           = float.Parse(statusDef.GetAttributeValue("duration"));
-			float       chance           = float.Parse(statusDef.GetAttributeValue("chance"));
+			float       length           = float.Parse(statusDef.GetAttributeValue("duration"), CultureInfo.InvariantCulture);
+			float       chance           = float.Parse(statusDef.GetAttributeValue("chance"), CultureInfo.InvariantCulture);
 
 			string      visualEffectName = statusDef.GetAttributeValue("visualEffectName");
 			string      visualEffectAnchor = "Top";
@@ -415,7 +416,7 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 						actionBuffData.visualEffectAnchor = visualEffectAnchor;
 
 						actionBuffData.name = actionFlag + fieldKey + "Buff";
-						actionBuffData.value = float.Parse(actionFlagDef.GetAttributeValue("value"));
+						actionBuffData.value = float.Parse(actionFlagDef.GetAttributeValue("value"), CultureInfo.InvariantCulture);
 
 						buffDataList.Add(actionBuffData);
 					}
@@ -430,7 +431,7 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 					attributeBuffData.visualEffectAnchor = visualEffectAnchor;
 
 					attributeBuffData.name = fieldKey + "Buff";
-					attributeBuffData.value = float.Parse(fieldDef.GetAttributeValue("value"));
+					attributeBuffData.value = float.Parse(fieldDef.GetAttributeValue("value"), CultureInfo.InvariantCulture);
 
 					buffDataList.Add(attributeBuffData);
 					break;
@@ -444,7 +445,7 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 					maxPointBuffData.visualEffectAnchor = visualEffectAnchor;
 
 					maxPointBuffData.name = "Max" + fieldKey + "Buff";
-					maxPointBuffData.value = float.Parse(fieldDef.GetAttributeValue("value"));
+					maxPointBuffData.value = float.Parse(fieldDef.GetAttributeValue("value"), CultureInfo.InvariantCulture);
 
 					buffDataList.Add(maxPointBuffData);
 					break;
@@ -458,7 +459,7 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 					currentPointBuffData.visualEffectAnchor = visualEffectAnchor;
 
 					currentPointBuffData.name = "Current" + fieldKey + "Buff";
-					currentPointBuffData.value = float.Parse(fieldDef.GetAttributeValue("value"));
+					currentPointBuffData.value = float.Parse(fieldDef.GetAttributeValue("value"), CultureInfo.InvariantCulture);
 
 					buffDataList.Add(currentPointBuffData);
 					break;

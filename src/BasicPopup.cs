@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class BasicPopup:MonoBehaviour
 {
@@ -126,7 +127,7 @@ public class BasicPopup:MonoBehaviour
 			
 			if( position.Length == 2)
 			{
-				popupTweenerObject.transform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+				popupTweenerObject.transform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 			}
 		}
 		
@@ -144,7 +145,7 @@ public class BasicPopup:MonoBehaviour
 			
 					if( position.Length == 2)
 					{
-						icon.cachedTransform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+						icon.cachedTransform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 					}
 				}
 			}
@@ -178,7 +179,7 @@ public class BasicPopup:MonoBehaviour
 					
 							if( position.Length == 2)
 							{
-								title.cachedTransform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+								title.cachedTransform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 							}
 						}
 						
@@ -216,7 +217,7 @@ public class BasicPopup:MonoBehaviour
 					
 							if( position.Length == 2)
 							{
-								title.cachedTransform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+								title.cachedTransform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 							}
 						}
 						
@@ -226,7 +227,7 @@ public class BasicPopup:MonoBehaviour
 					
 							if( scale.Length == 2)
 							{
-								title.cachedTransform.localScale = new Vector3(float.Parse(scale[0]), float.Parse(scale[1]), -1);
+								title.cachedTransform.localScale = new Vector3(float.Parse(scale[0], CultureInfo.InvariantCulture), float.Parse(scale[1], CultureInfo.InvariantCulture), -1);
 							}
 						}
 					}
@@ -260,7 +261,7 @@ public class BasicPopup:MonoBehaviour
 					
 							if( position.Length == 2)
 							{
-								message.cachedTransform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+								message.cachedTransform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 							}
 						}
 						
@@ -312,7 +313,7 @@ public class BasicPopup:MonoBehaviour
 					
 							if( position.Length == 2)
 							{
-								message.cachedTransform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+								message.cachedTransform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 							}
 						}
 						
@@ -321,7 +322,7 @@ public class BasicPopup:MonoBehaviour
 							string[] scale = ((string)pAttributeHash[ATTKEY_POPUP_MSG_SCALE]).Split(',');
 							if( scale.Length == 2)
 							{
-								message.cachedTransform.localScale = new Vector3(float.Parse(scale[0]), float.Parse(scale[1]), -1);
+								message.cachedTransform.localScale = new Vector3(float.Parse(scale[0], CultureInfo.InvariantCulture), float.Parse(scale[1], CultureInfo.InvariantCulture), -1);
 							}
 						}
 						
@@ -378,7 +379,7 @@ public class BasicPopup:MonoBehaviour
 				
 							if( position.Length == 2)
 							{
-								confirmBtnGO.transform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+								confirmBtnGO.transform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 							}
 						}
 					}
@@ -404,7 +405,7 @@ public class BasicPopup:MonoBehaviour
 				
 							if( position.Length == 2)
 							{
-								confirmBtnGO.transform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+								confirmBtnGO.transform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 							}
 						}
 					}
@@ -447,7 +448,7 @@ public class BasicPopup:MonoBehaviour
 				
 							if( position.Length == 2)
 							{
-								cancelBtnGO.transform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+								cancelBtnGO.transform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 							}
 						}
 					}
@@ -473,7 +474,7 @@ public class BasicPopup:MonoBehaviour
 				
 							if( position.Length == 2)
 							{
-								cancelBtnGO.transform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+								cancelBtnGO.transform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 							}
 						}
 					}
@@ -502,7 +503,7 @@ public class BasicPopup:MonoBehaviour
 			
 					if( position.Length == 2)
 					{
-						closeBtnGO.transform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -1);
+						closeBtnGO.transform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -1);
 					}
 				}
 			}

@@ -36,7 +36,7 @@ public class DailyRewardContent : MonoBehaviour
 			this.gemsImage.enabled = true;
 			this.awardGems.enabled = true;
 			
-			if(giftDef.AttributeMap.ContainsKey("Gems"))
+			if(giftDef.AttributeMap.ContainsKey("Gems") && int.Parse(giftDef.GetAttributeValue("Gems")) != 0)
 			{
 				this.awardGems.Text = (string)giftDef.AttributeMap["Gems"];
 			}

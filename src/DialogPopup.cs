@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class DialogPopup : BasicPopup {
 	public const string ATTKEY_POPUP_MSG_LIST = "MessageList";
@@ -40,7 +41,7 @@ public class DialogPopup : BasicPopup {
 			string[] Token = src.Split(',');
 			if (Token.Length == 2)
 			{
-				popupTweenerObject.transform.localPosition = new Vector3(float.Parse(Token[0]), float.Parse(Token[1]), -1f);
+				popupTweenerObject.transform.localPosition = new Vector3(float.Parse(Token[0], CultureInfo.InvariantCulture), float.Parse(Token[1], CultureInfo.InvariantCulture), -1f);
 			}
 		}
 		
@@ -219,15 +220,15 @@ public class DialogPopup : BasicPopup {
 		Vector3 vec = Vector3.zero;
 		if (Token.Length == 2)
 		{
-			vec.x = float.Parse(Token[0]);
-			vec.y = float.Parse(Token[1]);
+			vec.x = float.Parse(Token[0], CultureInfo.InvariantCulture);
+			vec.y = float.Parse(Token[1], CultureInfo.InvariantCulture);
 			vec.z = 0;
 		}
 		if (Token.Length == 3)
 		{
-			vec.x = float.Parse(Token[0]);
-			vec.y = float.Parse(Token[1]);
-			vec.z = float.Parse(Token[2]);
+			vec.x = float.Parse(Token[0], CultureInfo.InvariantCulture);
+			vec.y = float.Parse(Token[1], CultureInfo.InvariantCulture);
+			vec.z = float.Parse(Token[2], CultureInfo.InvariantCulture);
 		}
 		return vec;
 	}

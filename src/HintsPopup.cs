@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class HintsPopup : BasicPopup
 {
@@ -64,7 +65,7 @@ public class HintsPopup : BasicPopup
 				}
 				
 				if (pAttributeHash.ContainsKey(ATTKEY_DIRECTION)) {
-					float direction = float.Parse((string)pAttributeHash[ATTKEY_DIRECTION]);
+					float direction = float.Parse((string)pAttributeHash[ATTKEY_DIRECTION], CultureInfo.InvariantCulture);
 					uiSprite.cachedTransform.eulerAngles = new Vector3(0, 0, direction);
 				}
 			} else {
@@ -88,7 +89,7 @@ public class HintsPopup : BasicPopup
 				}
 				
 				if (pAttributeHash.ContainsKey(ATTKEY_DIRECTION)) {
-					float direction = float.Parse((string)pAttributeHash[ATTKEY_DIRECTION]);
+					float direction = float.Parse((string)pAttributeHash[ATTKEY_DIRECTION], CultureInfo.InvariantCulture);
 					uiSprite.cachedTransform.eulerAngles = new Vector3(0, 0, direction);
 				}
 			} else {
@@ -202,15 +203,15 @@ public class HintsPopup : BasicPopup
 		Vector3 vec = Vector3.zero;
 		if (Token.Length == 2)
 		{
-			vec.x = float.Parse(Token[0]);
-			vec.y = float.Parse(Token[1]);
+			vec.x = float.Parse(Token[0], CultureInfo.InvariantCulture);
+			vec.y = float.Parse(Token[1], CultureInfo.InvariantCulture);
 			vec.z = 0;
 		}
 		if (Token.Length == 3)
 		{
-			vec.x = float.Parse(Token[0]);
-			vec.y = float.Parse(Token[1]);
-			vec.z = float.Parse(Token[2]);
+			vec.x = float.Parse(Token[0], CultureInfo.InvariantCulture);
+			vec.y = float.Parse(Token[1], CultureInfo.InvariantCulture);
+			vec.z = float.Parse(Token[2], CultureInfo.InvariantCulture);
 		}
 		return vec;
 	}

@@ -27,7 +27,9 @@ public class LanguageButtonControl : MonoBehaviour
 				
 				if (Manager.UserProfileManager.CurrentLanguage == (GameLanguage)index) {
 					currentLangBar.cachedTransform.localPosition = langButtonDispatchers[index].transform.localPosition;
-					langLabel.color = red;
+					if (langLabel != null) {
+						langLabel.color = red;
+					}
 				}
 			} else {
 				langButtonDispatchers[index].gameObject.SetActiveRecursively(false);

@@ -319,7 +319,7 @@ public class Manager : MonoBehaviour
 
 	private bool showLevels;
 	private bool showLanguage;
-	private int lastTouchLevel;
+	private int lastTouchLevel = -1;
 
 	public void OnGUI2() {
 		//language

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class MapPanel : MonoBehaviour
 {
@@ -565,7 +566,7 @@ public class MapPanel : MonoBehaviour
                 string[] values = postionXYString.Split(',');
                 if (values.Length == 2)
                 {
-                    point.transform.localPosition = new Vector3(float.Parse(values[0]), float.Parse(values[1]), 0);
+                    point.transform.localPosition = new Vector3(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), 0);
                 }                    
 
                 string labelSprite = POINT_PAST;

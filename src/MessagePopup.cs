@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class MessagePopup : BasicPopup
 {
@@ -44,7 +45,7 @@ public class MessagePopup : BasicPopup
 				{
 					string[] Token = ((string)pAttributeHash[ATTKEY_POPUP_IMAGE_SCALE]).Split(',');
 					if (Token.Length == 2) {
-						image.transform.localScale = new Vector3(float.Parse(Token[0]), float.Parse(Token[1]), 1);
+						image.transform.localScale = new Vector3(float.Parse(Token[0], CultureInfo.InvariantCulture), float.Parse(Token[1], CultureInfo.InvariantCulture), 1);
 					}
 				}
 				
@@ -52,9 +53,9 @@ public class MessagePopup : BasicPopup
 				{
 					string[] Token = ((string)pAttributeHash[ATTKEY_POPUP_IMAGE_POS]).Split(',');
 					if (Token.Length == 2) {
-						image.transform.localPosition = new Vector3(float.Parse(Token[0]), float.Parse(Token[1]), -3);
+						image.transform.localPosition = new Vector3(float.Parse(Token[0], CultureInfo.InvariantCulture), float.Parse(Token[1], CultureInfo.InvariantCulture), -3);
 						if (imageBG) {
-							imageBG.transform.localPosition = new Vector3(float.Parse(Token[0]), float.Parse(Token[1]), -2);
+							imageBG.transform.localPosition = new Vector3(float.Parse(Token[0], CultureInfo.InvariantCulture), float.Parse(Token[1], CultureInfo.InvariantCulture), -2);
 						}
 					}
 				}
@@ -64,7 +65,7 @@ public class MessagePopup : BasicPopup
 			{
 				string[] Token = ((string)pAttributeHash[ATTKEY_POPUP_IMAGEBG_POS]).Split(',');
 				if (Token.Length == 2) {
-					imageBG.transform.localPosition = new Vector3(float.Parse(Token[0]), float.Parse(Token[1]), -2);
+					imageBG.transform.localPosition = new Vector3(float.Parse(Token[0], CultureInfo.InvariantCulture), float.Parse(Token[1], CultureInfo.InvariantCulture), -2);
 				}
 			}
 			
@@ -79,7 +80,7 @@ public class MessagePopup : BasicPopup
 				{
 					string[] Token = ((string)pAttributeHash[ATTKEY_POPUP_IMAGE_TEXT_POS]).Split(',');
 					if (Token.Length == 2) {
-						imageText.transform.localPosition = new Vector3(float.Parse(Token[0]), float.Parse(Token[1]), -3);
+						imageText.transform.localPosition = new Vector3(float.Parse(Token[0], CultureInfo.InvariantCulture), float.Parse(Token[1], CultureInfo.InvariantCulture), -3);
 					}
 				}
 			}

@@ -48,6 +48,22 @@ public class PausePopup : BasicPopup
                 }
 		}
 
+        protected override void OnDisable()
+        {
+                if (continueButtonGO)
+                {
+                        UIEventListener.Get(continueButtonGO).onClick -= onResumeGame;
+                }
+                if (restartButtonGO)
+                {
+                        UIEventListener.Get(restartButtonGO).onClick -= onRestartPressed;
+                }
+                if (exitButtonGO)
+                {
+                        UIEventListener.Get(exitButtonGO).onClick -= onExitPressed;
+                }
+        }
+
         public override void SetupUI(Hashtable pAttributeHash)
         {
                 base.SetupUI(pAttributeHash);

@@ -169,7 +169,7 @@ public class ResultPopup : BasicPopup
                                 }
                         }
                 }
-                if ((((PlayerWinLose)pAttributeHash [KEY_BATTLE_REULT]) == PlayerWinLose.Win) || (((PlayerWinLose)pAttributeHash [KEY_BATTLE_REULT]) == PlayerWinLose.Done))
+                if ((winLose == PlayerWinLose.Win) || (winLose == PlayerWinLose.Done))
                 {
                         bgGroup[0].SetSprite("gra_victory");
                         bgGroup [1].SetSprite("gra_victory_stamp");
@@ -177,7 +177,7 @@ public class ResultPopup : BasicPopup
                         {
                                 crack.gameObject.SetActive(false);
                         }
-                } else if (((PlayerWinLose)pAttributeHash [KEY_BATTLE_REULT]) == PlayerWinLose.Lose)
+                } else if (winLose == PlayerWinLose.Lose)
                 {
                         bgGroup[0].SetSprite("gra_lose");
                         bgGroup[1].SetSprite("deco_band");

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class SelectSkill : SelectPanel
 {
@@ -40,7 +41,7 @@ public class SelectSkill : SelectPanel
                 {
                     if(mapSkill[key].HasAttribute(Manager.SpConfig.KEY_ATTACK_DAMAGE[i]))
                     {
-                        si += float.Parse(mapSkill[key].GetAttributeValue(Manager.SpConfig.KEY_ATTACK_DAMAGE[i])) * float.Parse(skillDef.GetAttributeValue(Manager.SpConfig.KEY_ATTACK_HIT_COUNT[i]));
+                        si += float.Parse(mapSkill[key].GetAttributeValue(Manager.SpConfig.KEY_ATTACK_DAMAGE[i]), CultureInfo.InvariantCulture) * float.Parse(skillDef.GetAttributeValue(Manager.SpConfig.KEY_ATTACK_HIT_COUNT[i]), CultureInfo.InvariantCulture);
                     }
                 }
                 selectButton.Labels[0].text = si.ToString();

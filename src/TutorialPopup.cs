@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class TutorialPopup : BasicPopup
 {
@@ -130,7 +131,7 @@ public class TutorialPopup : BasicPopup
                         string[] goPos = def.GetAttributeValue("dialogPosition").Split(new char[]{','});
                         if (goPos.Length == 2)
                         {
-                                dialogBox.cachedTransform.localPosition = new Vector3(float.Parse(goPos [0]), float.Parse(goPos [1]), 0);
+                                dialogBox.cachedTransform.localPosition = new Vector3(float.Parse(goPos [0], CultureInfo.InvariantCulture), float.Parse(goPos [1], CultureInfo.InvariantCulture), 0);
                                 dialogBoxMoveEnd();
                         }
                         else

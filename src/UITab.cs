@@ -32,7 +32,12 @@ public class UITab : MonoBehaviour {
 	// a tab its host has not shown yet is shown whole by the host's first Click
 	public void RefreshTab (bool playAnimation) {
 		if (shown) {
-			panel.GetComponent<UITabController>().ShowPanel(true, playAnimation);
+			UITabController controller = panel.GetComponent<UITabController>();
+			if (controller == null) {
+				panel.GetComponent<SelectPanel>().Refresh();
+			} else {
+				controller.ShowPanel(true, playAnimation);
+			}
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class UpgradeAlliesButton : UpgradeButton {
 
@@ -205,11 +206,11 @@ public class UpgradeAlliesButton : UpgradeButton {
 			if (currentLevel != -1) {
 				ObjectLevelDefinition level = config.GetSpecificLevel (def.Key, currentLevel);
 				if (def.AttributeMap ["upgradeAttribute"] != null && level.GetAttributeValue ((string)def.AttributeMap ["upgradeAttribute"]) != null) {
-					attackDamage = float.Parse (level.GetAttributeValue ((string)def.AttributeMap ["upgradeAttribute"]));
+					attackDamage = float.Parse (level.GetAttributeValue ((string)def.AttributeMap ["upgradeAttribute"]), CultureInfo.InvariantCulture);
 				} else {
 					for (int i = 0; i < Manager.SpConfig.KEY_ATTACK_DAMAGE.Length; i++) {
 						if (level.HasAttribute (Manager.SpConfig.KEY_ATTACK_DAMAGE [i])) {
-							attackDamage += float.Parse (level.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_DAMAGE [i])) * float.Parse (def.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_HIT_COUNT [i]));
+							attackDamage += float.Parse (level.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_DAMAGE [i]), CultureInfo.InvariantCulture) * float.Parse (def.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_HIT_COUNT [i]), CultureInfo.InvariantCulture);
 						}
 					}
 				}
@@ -230,11 +231,11 @@ public class UpgradeAlliesButton : UpgradeButton {
 
 				}
 				if (def.AttributeMap ["upgradeAttribute"] != null && attrValue != null) {
-					attackDamage = float.Parse (attrValue);
+					attackDamage = float.Parse (attrValue, CultureInfo.InvariantCulture);
 				} else {
 					for (int i = 0; i < Manager.SpConfig.KEY_ATTACK_DAMAGE.Length; i++) {
 						if (def.AttributeMap [Manager.SpConfig.KEY_ATTACK_DAMAGE [i]] != null) {
-							attackDamage += float.Parse (def.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_DAMAGE [i])) * float.Parse (def.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_HIT_COUNT [i]));
+							attackDamage += float.Parse (def.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_DAMAGE [i]), CultureInfo.InvariantCulture) * float.Parse (def.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_HIT_COUNT [i]), CultureInfo.InvariantCulture);
 						}
 					}
 				}	
@@ -255,7 +256,7 @@ public class UpgradeAlliesButton : UpgradeButton {
 			
 			for (int i = 0; i < Manager.SpConfig.KEY_ATTACK_DAMAGE.Length; i++) {
 				if (attackLevel.HasAttribute (Manager.SpConfig.KEY_ATTACK_DAMAGE [i])) {
-					attackDamage += float.Parse (attackLevel.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_DAMAGE [i])) * float.Parse (def.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_HIT_COUNT [i]));
+					attackDamage += float.Parse (attackLevel.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_DAMAGE [i]), CultureInfo.InvariantCulture) * float.Parse (def.GetAttributeValue (Manager.SpConfig.KEY_ATTACK_HIT_COUNT [i]), CultureInfo.InvariantCulture);
 				}
 			}
 			

@@ -184,6 +184,7 @@ public class UpgradeButton : MonoBehaviour
 			int unlockLevel = Manager.UpgradeManager.NextUnlockLevel(this.purType, def);
 			unlockText = string.Format(localization.Get ("txt_LockMsg"), unlockLevel);
 		} else {
+			isLocked = false;
 			lockedIcon.enabled = false;
 			locked = false;
 			

@@ -28,10 +28,10 @@ public class UpgradeCreature : UITabController {
 
 	// 召喚兵
 	protected virtual void AddButtons (UIPanel uiPanel) {
-		Dictionary<string, ObjectLevelDefinition> levelList = new Dictionary<string, ObjectLevelDefinition>(Manager.UserProfileManager.GetSelectedProfile().AllArmyLevel);
+		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 		List<Definition> unitList = Manager.ArmyUnitConfig.GetSummonableUnitList().ArrayToList();
 		for (int i=0; i<unitList.Count; i++) {
-			AddModelButton(uiPanel, PurchaseType.Unit, Manager.ArmyUnitConfig, unitList[i], int.Parse(levelList[unitList[i].Key].LevelNum));
+			AddModelButton(uiPanel, PurchaseType.Unit, Manager.ArmyUnitConfig, unitList[i], int.Parse(profile.GetCurrectLevel(Manager.ArmyUnitConfig, unitList[i].Key).LevelNum));
 		}
 	}
 

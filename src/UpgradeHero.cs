@@ -11,14 +11,13 @@ public class UpgradeHero : UpgradeCreature {
 		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 		string selectedHero = Manager.UserProfileManager.GetSelectedHero();
 
-		Dictionary<string, ObjectLevelDefinition> levelList = new Dictionary<string, ObjectLevelDefinition>(profile.AllArmyLevel);
 		List<Definition> heroList = Manager.ArmyUnitConfig.GetAutoHeroList().ArrayToList();
 		for (int i=0; i<heroList.Count; i++) {
 			PurchaseType type = (heroList[i].Key == selectedHero) ? PurchaseType.Hero : PurchaseType.AutoHero;
-			AddModelButton(uiPanel, type, Manager.ArmyUnitConfig, heroList[i], int.Parse(levelList[heroList[i].Key].LevelNum));
+			AddModelButton(uiPanel, type, Manager.ArmyUnitConfig, heroList[i], int.Parse(profile.GetCurrectLevel(Manager.ArmyUnitConfig, heroList[i].Key).LevelNum));
 		}
 
-		levelList = new Dictionary<string, ObjectLevelDefinition>(profile.SPLevel);
+		Dictionary<string, ObjectLevelDefinition> levelList = new Dictionary<string, ObjectLevelDefinition>(profile.SPLevel);
 		foreach (KeyValuePair<string, ObjectLevelDefinition> pair in levelList) {
 			AddIconButton(uiPanel, PurchaseType.SpecialSkill, Manager.SpConfig, Manager.SpConfig.GetDefinitionByInternalKey(pair.Key), int.Parse(pair.Value.LevelNum));
 		}

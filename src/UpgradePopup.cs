@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class UpgradePopup : BasicPopup
 {
@@ -312,7 +313,7 @@ public class UpgradePopup : BasicPopup
 			for (int i=0; i < Manager.SpConfig.KEY_ATTACK_DAMAGE.Length; i++)
 			{
 				if (curLevelDef.HasAttribute(Manager.SpConfig.KEY_ATTACK_DAMAGE[i]))
-				damage += float.Parse(curLevelDef.GetAttributeValue(Manager.SpConfig.KEY_ATTACK_DAMAGE[i])) * float.Parse(def.GetAttributeValue(Manager.SpConfig.KEY_ATTACK_HIT_COUNT[i]));
+				damage += float.Parse(curLevelDef.GetAttributeValue(Manager.SpConfig.KEY_ATTACK_DAMAGE[i]), CultureInfo.InvariantCulture) * float.Parse(def.GetAttributeValue(Manager.SpConfig.KEY_ATTACK_HIT_COUNT[i]), CultureInfo.InvariantCulture);
 			}
 			
 			infoLabels[(int)labelIndex].Text = damage.ToString();

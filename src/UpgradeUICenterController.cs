@@ -24,7 +24,7 @@ public class UpgradeUICenterController : MonoBehaviour {
 
 	public void Recenter (Transform t) {
 		centeredButton = t.GetComponent<UpgradeButton>();
-		Vector3 offset = t.position - transform.position;
+		Vector3 offset = draggablePanel.transform.InverseTransformPoint(t.position) - draggablePanel.transform.InverseTransformPoint(transform.position);
 		offset.z = 0.0f;
 		targetPosition = draggablePanel.transform.localPosition - offset;
 		isMoving = true;

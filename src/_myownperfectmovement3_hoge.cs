@@ -89,7 +89,7 @@ public class Configuration : MonoBehaviour
             level = list.Count - 1;
         }
 
-        levelDef = list[level] as ObjectLevelDefinition;
+        levelDef = list.Count == 0 ? null : list[level] as ObjectLevelDefinition;
 
 		return levelDef;
 	}
@@ -132,7 +132,7 @@ public class Configuration : MonoBehaviour
         {			
             int tempid = ((Definition)cObjMap[intKey]).Id;
 
-            Assertion.Assert(intKey != null || tempid != -1, "internalKey or id not found, ");
+            Assertion.Assert(intKey != null && tempid != -1, "internalKey or id not found, ");
 			
 			if(keyMap.Count == 0)
 			{

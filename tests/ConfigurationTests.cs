@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -51,7 +52,10 @@ public class ConfigurationTests
 		Hero hero = Prefab<Hero>(typeof(MeleeAttack), typeof(PowerAttack), typeof(MightyAttack));
 		MeleeAttack melee = hero.GetComponent<MeleeAttack>();
 
-		Manager.ArmyUnitConfig.SetupConfig(Manager.ArmyUnitConfig.GetDefinitionByInternalKey("Hero1"), hero);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");	// a device whose decimals are written with a comma
+		try { Manager.ArmyUnitConfig.SetupConfig(Manager.ArmyUnitConfig.GetDefinitionByInternalKey("Hero1"), hero); }
+		finally { CultureInfo.CurrentCulture = culture; }
 
 		Assert.Equal(new[] { 40f, 0.1f, 1f }, new[] { melee.Power, melee.CriticalRate, melee.interval });
 		Assert.Equal(new[] { 90f, 6f }, new[] { hero.GetComponent<PowerAttack>().Power, hero.GetComponent<PowerAttack>().interval });

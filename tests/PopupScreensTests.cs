@@ -116,7 +116,11 @@ public class PopupScreensTests
 			Click(message, "Tweener/" + answer);
 			return title;
 		};
-		Click(Show(PopupType.Pause, said.Add), "continue");
+		BasicPopup paused = Show(PopupType.Pause, said.Add);
+		paused.enabled = false;
+		paused.enabled = true;
+		Assert.Single(paused.transform.Find("continue").GetComponent<UIEventListener>().onClick.GetInvocationList());
+		Click(paused, "continue");
 		Assert.Equal(PopupResponse.Cancel, said[1]);
 		Assert.Equal(new[] { "Restart", "Exit" }, new[] { ask("restart", "Cancel"), ask("exit", "Cancel") });
 		Assert.Equal(4, said.Count);	// the pause popup stays up
@@ -153,6 +157,9 @@ public class PopupScreensTests
 		Click(pop, "OK");
 
 		Assert.Equal(PopupResponse.Confirm, said[1]);
+		pop = Show(PopupType.Result, null, "ResultTitle", "Victory");	// no battle result given
+		Assert.Equal("Victory", seen(pop)[0]);
+		Click(pop, "OK");
 
 		new GameObject("GameCore").AddComponent<LevelManager>().ProcessGameEnd(PlayerWinLose.Lose);
 		Wait(0.4f);

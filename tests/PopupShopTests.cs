@@ -116,6 +116,7 @@ public class PopupShopTests
 			Set(daily, "dailyRewardContentList", contents);
 			return new BasicPopup[] { daily };
 		});
+		Manager.GiftConfig.GetDefinitionByInternalKey("5").AttributeMap["Gems"] = "0";	// a cookie day with no gems
 		Manager.DailyRewardManager.AwardGift = 2;
 		Manager.DailyRewardManager.ShowDailyRewardPopup();	// awards day 3
 		Transform popup = Manager.PopupManager.GetPopupByType(PopupType.DailyReward).transform;

@@ -157,7 +157,13 @@ public class UpgradeScreenTests
 	[Fact]
 	public void Buttons_LabelLevelsLocksMaxAndCash()
 	{
-		Screen s = Open(UpgradeTab.Creature, p => { p.AllArmyLevel["Hero2"] = Manager.ArmyUnitConfig.GetSpecificLevel("Hero2", 2); p.Coins = 50; });
+		Screen s = Open(UpgradeTab.Creature, p =>
+		{
+			p.AllArmyLevel["Hero2"] = Manager.ArmyUnitConfig.GetSpecificLevel("Hero2", 2);
+			p.AllArmyLevel.Remove("Hero3");	// locked units a profile holds no level for
+			p.AllArmyLevel.Remove("U03");
+			p.Coins = 50;
+		});
 		Localization loc = Localization.instance;
 
 		UpgradeAlliesButton u01 = (UpgradeAlliesButton)Button(s, "Unit_U01");
@@ -172,6 +178,10 @@ public class UpgradeScreenTests
 		Assert.Equal(loc.Get("txt_Lock"), u03.BuyAmountLabel);
 		Assert.Equal(string.Format(loc.Get("txt_LockMsg"), 5), u03.UnlockText);
 		Assert.True(Get<UISprite>(u03, "limitIcon").enabled);
+		Manager.UserProfileManager.GetSelectedProfile().CurrentStage = 5;
+		u03.RefreshButton();
+		Assert.False(u03.IsLocked);
+		Assert.Equal(loc.Get("txt_Buy"), u03.ButtonLabel);
 
 		Assert.True(Button(s, "AutoHero_Hero2").IsMaxLevel);
 		Assert.Equal(loc.Get("txt_Max"), Button(s, "AutoHero_Hero2").BuyAmountLabel);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 namespace HutongGames.PlayMaker.Actions
 {
@@ -69,9 +70,9 @@ namespace HutongGames.PlayMaker.Actions
                         base.Fsm.GetFsmInt("HitCount").Value = 0;
             }
             if (level.AttributeMap.Contains(KEY_DURATION))
-                resetDuration = float.Parse((string)level.AttributeMap[KEY_DURATION]);
+                resetDuration = float.Parse((string)level.AttributeMap[KEY_DURATION], CultureInfo.InvariantCulture);
             if (level.AttributeMap.Contains(KEY_DRAIN_MP))
-                drainMPPercentage = float.Parse((string)level.AttributeMap[KEY_DRAIN_MP]);
+                drainMPPercentage = float.Parse((string)level.AttributeMap[KEY_DRAIN_MP], CultureInfo.InvariantCulture);
 
             if(mpGenerater == null)
             {
