@@ -481,7 +481,7 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 		return attributeMap;
 	}
 	
-	public ArrayList GetArmuUnitList()
+	public ArrayList GetArmyUnitList()
 	{
 		if(!DefinitionsLoaded)
 		{

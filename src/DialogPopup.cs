@@ -71,10 +71,10 @@ public class DialogPopup : BasicPopup {
 					arrowPoint.enabled = false;
 				} else {
 					arrowPoint.enabled = true;
-					arrowPoint.transform.localPosition = SrtingToVector3((string)pAttributeHash[ATTKEY_POPUP_ARROW_POINT], ',');
+					arrowPoint.transform.localPosition = StringToVector3((string)pAttributeHash[ATTKEY_POPUP_ARROW_POINT], ',');
 						
 					if (pAttributeHash.ContainsKey(ATTKEY_POPUP_ARROW_DIRECTION)) {
-						arrowPoint.cachedTransform.eulerAngles = SrtingToVector3((string)pAttributeHash[ATTKEY_POPUP_ARROW_DIRECTION], ',');
+						arrowPoint.cachedTransform.eulerAngles = StringToVector3((string)pAttributeHash[ATTKEY_POPUP_ARROW_DIRECTION], ',');
 					}
 				}
 			}
@@ -214,7 +214,7 @@ public class DialogPopup : BasicPopup {
 		return false;
 	}
 	
-	private Vector3 SrtingToVector3(string src, char sepChar)
+	private Vector3 StringToVector3(string src, char sepChar)
 	{
 		string[] Token = src.Split(sepChar);
 		Vector3 vec = Vector3.zero;

@@ -37,13 +37,13 @@ public class HintsPopup : BasicPopup
 		// tap point ..................................
 		if (tapPoint) {
 			if (pAttributeHash.ContainsKey(ATTKEY_TAP_POINT)) {
-				UIFlollowTargetFromString(tapPoint, (string)pAttributeHash[ATTKEY_TAP_POINT], ',');
+				UIFollowTargetFromString(tapPoint, (string)pAttributeHash[ATTKEY_TAP_POINT], ',');
 				TweenRotation tapAnim = tapPoint.GetComponentInChildren<TweenRotation>();
 				tapAnim.cachedTransform.eulerAngles = new Vector3(0, 0, 0);
 				tapAnim.cachedTransform.localPosition = new Vector3(-73, 75, 0);
 				tapAnim.enabled = true;
 			} else if (pAttributeHash.ContainsKey(ATTKEY_SLIDE_POINT)) {
-				UIFlollowTargetFromString(tapPoint, (string)pAttributeHash[ATTKEY_SLIDE_POINT], ',');
+				UIFollowTargetFromString(tapPoint, (string)pAttributeHash[ATTKEY_SLIDE_POINT], ',');
 				TweenPosition slideAnim = tapPoint.GetComponentInChildren<TweenPosition>();
 				slideAnim.cachedTransform.eulerAngles = new Vector3(0, 0, 90);
 				slideAnim.cachedTransform.localPosition = new Vector3(-73, 75, 0);
@@ -56,12 +56,12 @@ public class HintsPopup : BasicPopup
 		// arrow point .................................
 		if (arrowPoint) {
 			if (pAttributeHash.ContainsKey(ATTKEY_ARROW_POINT)) {
-				UIFlollowTargetFromString(arrowPoint, (string)pAttributeHash[ATTKEY_ARROW_POINT], ',');
+				UIFollowTargetFromString(arrowPoint, (string)pAttributeHash[ATTKEY_ARROW_POINT], ',');
 				UISprite uiSprite = arrowPoint.GetComponentInChildren<UISprite>();
 				uiSprite.cachedTransform.localPosition = Vector3.zero;
 				
 				if (pAttributeHash.ContainsKey(ATTKEY_OFFSET)) {
-					uiSprite.cachedTransform.localPosition = SrtingToVector3((string)pAttributeHash[ATTKEY_OFFSET], ',');
+					uiSprite.cachedTransform.localPosition = StringToVector3((string)pAttributeHash[ATTKEY_OFFSET], ',');
 				}
 				
 				if (pAttributeHash.ContainsKey(ATTKEY_DIRECTION)) {
@@ -76,7 +76,7 @@ public class HintsPopup : BasicPopup
 		// image point .................  ..............
 		if (image) {
 			if (pAttributeHash.ContainsKey(ATTKEY_IMAGE_POINT)) {
-				UIFlollowTargetFromString(image, (string)pAttributeHash[ATTKEY_IMAGE_POINT], ',');
+				UIFollowTargetFromString(image, (string)pAttributeHash[ATTKEY_IMAGE_POINT], ',');
 				UISprite uiSprite = image.GetComponentInChildren<UISprite>();
 				if (pAttributeHash.ContainsKey(ATTKEY_IMAGE)) {
 					uiSprite.spriteName = (string)pAttributeHash[ATTKEY_IMAGE];
@@ -85,7 +85,7 @@ public class HintsPopup : BasicPopup
 				uiSprite.cachedTransform.localPosition = Vector3.zero;
 				
 				if (pAttributeHash.ContainsKey(ATTKEY_OFFSET)) {
-					uiSprite.cachedTransform.localPosition = SrtingToVector3((string)pAttributeHash[ATTKEY_OFFSET], ',');
+					uiSprite.cachedTransform.localPosition = StringToVector3((string)pAttributeHash[ATTKEY_OFFSET], ',');
 				}
 				
 				if (pAttributeHash.ContainsKey(ATTKEY_DIRECTION)) {
@@ -128,7 +128,7 @@ public class HintsPopup : BasicPopup
 	
 	// private function
 	
-	private void UIFlollowTargetFromString(GameObject uiObject, string src, char sepChar)
+	private void UIFollowTargetFromString(GameObject uiObject, string src, char sepChar)
 	{
 		string[] Token = src.Split(sepChar);
 		
@@ -177,7 +177,7 @@ public class HintsPopup : BasicPopup
 		
 		followObj.target = t;
 		followObj.enabled = true;
-		followObj.UpdatePosititon();
+		followObj.UpdatePosition();
 		uiObject.SetActive(true);
 	}
 	
@@ -197,7 +197,7 @@ public class HintsPopup : BasicPopup
 		return objPos;
 	}
 	
-	private Vector3 SrtingToVector3(string src, char sepChar)
+	private Vector3 StringToVector3(string src, char sepChar)
 	{
 		string[] Token = src.Split(sepChar);
 		Vector3 vec = Vector3.zero;

@@ -18,8 +18,6 @@ public class ResultPopup : BasicPopup
 
         public const string KEY_PICKED_GEM_NUM = "PickedGemNum";
 
-        public const string KEY_BATTLE_REULT = "BattleResult";
-
         public const string KEY_SELECTED_HERO = "SelectedHero";
 
         [SerializeField]
@@ -73,7 +71,7 @@ public class ResultPopup : BasicPopup
         [SerializeField]
         private Raining raining;
 
-        private UIPanel[] panalGroup;
+        private UIPanel[] panelGroup;
 
 
         private Definition def;
@@ -143,10 +141,10 @@ public class ResultPopup : BasicPopup
                 }
                 coinLabels [0].Text = coins.ToString();
 
-                if (pAttributeHash.ContainsKey(KEY_BATTLE_REULT))
+                if (pAttributeHash.ContainsKey(KEY_BATTLE_RESULT))
                 {
-                        winLose = (PlayerWinLose)pAttributeHash[KEY_BATTLE_REULT];
-                        if (((PlayerWinLose)pAttributeHash[KEY_BATTLE_REULT]) == PlayerWinLose.Win)
+                        winLose = (PlayerWinLose)pAttributeHash[KEY_BATTLE_RESULT];
+                        if (((PlayerWinLose)pAttributeHash[KEY_BATTLE_RESULT]) == PlayerWinLose.Win)
                         {
                                 if (pAttributeHash.ContainsKey(KEY_PICKED_ITEM_ICONS))
                                 {

@@ -47,7 +47,7 @@ public class SelectTableController : MonoBehaviour
         }
     }
 
-    #region Cell Opertaion
+    #region Cell Operation
     public void AddCells(SelectionTab currentTab, List<Definition> defList, SelectTableCell.ClickCellHandler clickDelegate)
     {
         this.clickHandler = clickDelegate;

@@ -80,9 +80,9 @@ public class TransferPopup : BasicPopup
                 tweenTransferGemColor.enabled = true;
         }
 
-        private void TransferPressed(int gemNum, int coinNmu)
+        private void TransferPressed(int gemNum, int coinNum)
         {
-                transferCoinsNum = coinNmu;
+                transferCoinsNum = coinNum;
                 transferGemNum = gemNum;
                 if (Manager.UserProfileManager.GetSelectedProfile().Gems >= transferGemNum && transferGemNum != 0)
                 {

@@ -139,7 +139,7 @@ public class UpgradeButton : MonoBehaviour
 		this.transform.parent.name = type + "_" + def.Key;
 
 		if (Manager.UpgradeManager.AutoUnlock (this.purType, this.config, this.def) ) {
-			this.currentLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrectLevel(config, def.Key).LevelNum);
+			this.currentLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrentLevel(config, def.Key).LevelNum);
 		}
 
 		this.unlockMsg.enabled = false;	
@@ -199,7 +199,7 @@ public class UpgradeButton : MonoBehaviour
 
 			if (currentLevel == -1 && payAmount == 0) {
 				upgradeMgr.Upgrade(this.purType, this.config, def.Key);
-				currentLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrectLevel(config, def.Key).LevelNum);
+				currentLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrentLevel(config, def.Key).LevelNum);
 				tabHost.CurrentTab.RefreshTab(false);
 			}
 			
@@ -331,14 +331,14 @@ public class UpgradeButton : MonoBehaviour
 	
 	public virtual void ClickUpgrade ()
 	{
-		int fromLevel = int.Parse (Manager.UserProfileManager.GetSelectedProfile ().GetCurrectLevel (config, def.Key).LevelNum);
+		int fromLevel = int.Parse (Manager.UserProfileManager.GetSelectedProfile ().GetCurrentLevel (config, def.Key).LevelNum);
 		Debug.Log ("fromlevel: " + fromLevel);
 		bool bUpgradeSuccess = upgradeMgr.Upgrade (this.purType, this.config, def.Key);		
 		if (bUpgradeSuccess) {
 			if (purType == PurchaseType.Hero) {
 				Manager.M3Wrapper.CompleteAction ("1stUpgradeHero");
 			}		
-			currentLevel = int.Parse (Manager.UserProfileManager.GetSelectedProfile ().GetCurrectLevel (config, def.Key).LevelNum);
+			currentLevel = int.Parse (Manager.UserProfileManager.GetSelectedProfile ().GetCurrentLevel (config, def.Key).LevelNum);
 			tabHost.CurrentTab.RefreshTab (false);
 			Manager.Audio.SoundControl.PlaySFX(0);
 

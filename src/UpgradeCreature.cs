@@ -31,7 +31,7 @@ public class UpgradeCreature : UITabController {
 		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 		List<Definition> unitList = Manager.ArmyUnitConfig.GetSummonableUnitList().ArrayToList();
 		for (int i=0; i<unitList.Count; i++) {
-			AddModelButton(uiPanel, PurchaseType.Unit, Manager.ArmyUnitConfig, unitList[i], int.Parse(profile.GetCurrectLevel(Manager.ArmyUnitConfig, unitList[i].Key).LevelNum));
+			AddModelButton(uiPanel, PurchaseType.Unit, Manager.ArmyUnitConfig, unitList[i], int.Parse(profile.GetCurrentLevel(Manager.ArmyUnitConfig, unitList[i].Key).LevelNum));
 		}
 	}
 

@@ -14,7 +14,7 @@ public class UpgradeHero : UpgradeCreature {
 		List<Definition> heroList = Manager.ArmyUnitConfig.GetAutoHeroList().ArrayToList();
 		for (int i=0; i<heroList.Count; i++) {
 			PurchaseType type = (heroList[i].Key == selectedHero) ? PurchaseType.Hero : PurchaseType.AutoHero;
-			AddModelButton(uiPanel, type, Manager.ArmyUnitConfig, heroList[i], int.Parse(profile.GetCurrectLevel(Manager.ArmyUnitConfig, heroList[i].Key).LevelNum));
+			AddModelButton(uiPanel, type, Manager.ArmyUnitConfig, heroList[i], int.Parse(profile.GetCurrentLevel(Manager.ArmyUnitConfig, heroList[i].Key).LevelNum));
 		}
 
 		Dictionary<string, ObjectLevelDefinition> levelList = new Dictionary<string, ObjectLevelDefinition>(profile.SPLevel);

@@ -39,7 +39,7 @@ public class UpgradePopup : BasicPopup
 		UpgradeLabel
 	}
 
-	private enum InfoTransfom
+	private enum InfoTransform
 	{
 		CurrentHP,
 		CurrentAtk,
@@ -68,7 +68,7 @@ public class UpgradePopup : BasicPopup
 
 		string buyUnitStr = pAttributeHash.ContainsKey(KEY_BUY_UNIT) ? pAttributeHash[KEY_BUY_UNIT].ToString() : "0";
 
-		currentLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrectLevel(config, def.Key).LevelNum);
+		currentLevel = int.Parse(Manager.UserProfileManager.GetSelectedProfile().GetCurrentLevel(config, def.Key).LevelNum);
 
 		if (config is ArmyUnitConfiguration || config is EnvUnitConfiguration) 
 		{
@@ -147,8 +147,8 @@ public class UpgradePopup : BasicPopup
 				infoLabels[(int)InfoLabel.CurLife].Text = curLevelDef.GetAttributeValue("maxLife");
 			else
 			{
-				infoTransform[(int)InfoTransfom.CurrentHP].gameObject.SetActive(false);
-				infoTransform[(int)InfoTransfom.CurrentAtk].localPosition = Vector3.zero;
+				infoTransform[(int)InfoTransform.CurrentHP].gameObject.SetActive(false);
+				infoTransform[(int)InfoTransform.CurrentAtk].localPosition = Vector3.zero;
 			}
 
 
@@ -192,7 +192,7 @@ public class UpgradePopup : BasicPopup
 			levelPanel.enabled = false;
 
 			//Hide HP Tag if has no hp in base level definition
-			infoTransform[(int)InfoTransfom.CurrentHP].gameObject.SetActive(!noneHP);
+			infoTransform[(int)InfoTransform.CurrentHP].gameObject.SetActive(!noneHP);
 
 			int iQty = -1;
 			if (Manager.UserProfileManager.GetSelectedProfile().InGameItemQty.TryGetValue(def.Key, out this.itemQty))
@@ -230,8 +230,8 @@ public class UpgradePopup : BasicPopup
 					infoLabels[(int)InfoLabel.CurLife].Text = curLevelDef.GetAttributeValue("maxLife");
 				else
 				{
-					infoTransform[(int)InfoTransfom.CurrentHP].gameObject.SetActive(false);
-					infoTransform[(int)InfoTransfom.CurrentAtk].localPosition = Vector3.zero;
+					infoTransform[(int)InfoTransform.CurrentHP].gameObject.SetActive(false);
+					infoTransform[(int)InfoTransform.CurrentAtk].localPosition = Vector3.zero;
 				}
 				
 				if(def.AttributeMap[KEY_UPGRADE_ATTRIBUTE] != null && curLevelDef.GetAttributeValue((string)def.AttributeMap[KEY_UPGRADE_ATTRIBUTE]) != null)
@@ -245,8 +245,8 @@ public class UpgradePopup : BasicPopup
 						spr.gameObject.SetActive(false);
 					}
 					lvupArrow[0].gameObject.SetActive(true);
-					infoTransform[(int)InfoTransfom.NextAtk].gameObject.SetActive(true);
-					infoTransform[(int)InfoTransfom.NextAtk].localPosition = Vector3.zero;
+					infoTransform[(int)InfoTransform.NextAtk].gameObject.SetActive(true);
+					infoTransform[(int)InfoTransform.NextAtk].localPosition = Vector3.zero;
 					
 
 					infoLabels[(int)InfoLabel.NextLevel].Text = loc.Get("txt_Level") + " " + 1;
@@ -262,8 +262,8 @@ public class UpgradePopup : BasicPopup
 			}
 			else
 			{
-				infoTransform[(int)InfoTransfom.CurrentHP].gameObject.SetActive(false);
-				infoTransform[(int)InfoTransfom.CurrentAtk].gameObject.SetActive(false);
+				infoTransform[(int)InfoTransform.CurrentHP].gameObject.SetActive(false);
+				infoTransform[(int)InfoTransform.CurrentAtk].gameObject.SetActive(false);
 			}
 
 			infoLabels[(int)InfoLabel.Name].transform.localPosition += new Vector3(0f, -20f, 0f);	
@@ -337,8 +337,8 @@ public class UpgradePopup : BasicPopup
 		}
 		else
 		{
-			infoTransform[(int)InfoTransfom.CurrentAtk].gameObject.SetActive(false);
-			infoTransform[(int)InfoTransfom.NextAtk].gameObject.SetActive(false);
+			infoTransform[(int)InfoTransform.CurrentAtk].gameObject.SetActive(false);
+			infoTransform[(int)InfoTransform.NextAtk].gameObject.SetActive(false);
 			noneAtt = true;
 		}
 	}
@@ -347,19 +347,19 @@ public class UpgradePopup : BasicPopup
 	{
 		if(noneAtt == true && noneHP == false)
 		{
-			infoTransform[(int)InfoTransfom.CurrentAtk].gameObject.SetActive(false);
+			infoTransform[(int)InfoTransform.CurrentAtk].gameObject.SetActive(false);
 
-			infoTransform[(int)InfoTransfom.CurrentHP].localPosition = Vector3.zero;
+			infoTransform[(int)InfoTransform.CurrentHP].localPosition = Vector3.zero;
 		}
 		else if(noneAtt == false && noneHP == true)
 		{
-			infoTransform[(int)InfoTransfom.CurrentHP].gameObject.SetActive(false);
-			infoTransform[(int)InfoTransfom.CurrentAtk].localPosition = Vector3.zero ;
+			infoTransform[(int)InfoTransform.CurrentHP].gameObject.SetActive(false);
+			infoTransform[(int)InfoTransform.CurrentAtk].localPosition = Vector3.zero ;
 		}
 		else if(noneAtt == true && noneHP == true)
 		{
-			infoTransform[(int)InfoTransfom.CurrentHP].gameObject.SetActive(false);
-			infoTransform[(int)InfoTransfom.CurrentAtk].gameObject.SetActive(false);
+			infoTransform[(int)InfoTransform.CurrentHP].gameObject.SetActive(false);
+			infoTransform[(int)InfoTransform.CurrentAtk].gameObject.SetActive(false);
 		}
 		
 		if(isItem)

@@ -35,7 +35,7 @@ public class UpgradeSupport : UITabController {
 		model.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
 		model.transform.localPosition = new Vector3(0.0f, -65.0f, -6.0f);
 
-		ObjectLevelDefinition upgradeLevel = userProfileMgr.GetSelectedProfile().GetCurrectLevel(Manager.EnvUnitConfig, def.Key);
+		ObjectLevelDefinition upgradeLevel = userProfileMgr.GetSelectedProfile().GetCurrentLevel(Manager.EnvUnitConfig, def.Key);
 		upgradeButton.SetupButton(uiPanel, PurchaseType.Base, Manager.EnvUnitConfig, def, int.Parse(upgradeLevel.LevelNum));
 		upgradeButtonList.Add(upgradeButton);
 

@@ -76,7 +76,7 @@ public class UserProfile
 	/// <summary>
 	/// The current level of a key in the configuration's level map; "-1" when it is not unlocked (and for items, which have no level).
 	/// </summary>
-	public ObjectLevelDefinition GetCurrectLevel(Configuration config, string key)
+	public ObjectLevelDefinition GetCurrentLevel(Configuration config, string key)
 	{
 		ObjectLevelDefinition level;
 		if (GetLevelMap(config).TryGetValue(key, out level) && level != null)

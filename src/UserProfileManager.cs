@@ -93,7 +93,7 @@ public class UserProfileManager : MonoBehaviour
 		profile.Coins = DEFAULT_COINS;
 		profile.Gems = DEFAULT_GEMS;
 		
-		AddStartLevels(profile.AllArmyLevel, Manager.ArmyUnitConfig, Manager.ArmyUnitConfig.GetArmuUnitList());
+		AddStartLevels(profile.AllArmyLevel, Manager.ArmyUnitConfig, Manager.ArmyUnitConfig.GetArmyUnitList());
 		AddStartLevels(profile.AllArmyLevel, Manager.EnvUnitConfig, AllDefinitions(Manager.EnvUnitConfig));
 		AddStartLevels(profile.SPLevel, Manager.SpConfig, AllDefinitions(Manager.SpConfig));
 		AddStartLevels(profile.AllSupportLevel, Manager.GameConfig, AllDefinitions(Manager.GameConfig));

@@ -35,7 +35,7 @@ public class ConfigurationTests
 		TestScene.Boot();
 		ArmyUnitConfiguration config = Manager.ArmyUnitConfig;
 
-		Assert.Equal(new[] { "Hero1", "Hero2", "Hero3", "U01", "U02", "U03", "U04", "E01", "E02", "E03", "B01" }, Keys(config.GetArmuUnitList()));
+		Assert.Equal(new[] { "Hero1", "Hero2", "Hero3", "U01", "U02", "U03", "U04", "E01", "E02", "E03", "B01" }, Keys(config.GetArmyUnitList()));
 		Assert.Equal(new[] { "Hero1", "Hero2", "Hero3" }, Keys(config.GetAutoHeroList()));
 		Assert.Equal(new[] { "U01", "U02", "U03", "U04" }, Keys(config.GetSummonableUnitList()));
 		Assert.Equal(new[] { "E01", "E02", "E03", "B01" }, Keys(config.GetEnemyUnitList()));

@@ -61,12 +61,12 @@ public class GameServicesTests
 		Assert.Equal(UserProfileManager.DEFAULT_GEMS, profile.Gems);
 		Assert.Equal(1, profile.GetLastDungeon());
 		Assert.Equal(1, profile.GetLastStage(1));
-		Assert.Equal("1", profile.GetCurrectLevel(Manager.ArmyUnitConfig, "Hero1").LevelNum);
-		Assert.Equal("-1", profile.GetCurrectLevel(Manager.ArmyUnitConfig, "U02").LevelNum);
-		Assert.Equal("1", profile.GetCurrectLevel(Manager.EnvUnitConfig, "PortalA").LevelNum);
-		Assert.Equal("1", profile.GetCurrectLevel(Manager.SpConfig, "S01").LevelNum);
-		Assert.Equal("1", profile.GetCurrectLevel(Manager.GameConfig, "mpGeneratorLevel").LevelNum);
-		Assert.Equal("-1", profile.GetCurrectLevel(Manager.ItemConfig, "P01").LevelNum);
+		Assert.Equal("1", profile.GetCurrentLevel(Manager.ArmyUnitConfig, "Hero1").LevelNum);
+		Assert.Equal("-1", profile.GetCurrentLevel(Manager.ArmyUnitConfig, "U02").LevelNum);
+		Assert.Equal("1", profile.GetCurrentLevel(Manager.EnvUnitConfig, "PortalA").LevelNum);
+		Assert.Equal("1", profile.GetCurrentLevel(Manager.SpConfig, "S01").LevelNum);
+		Assert.Equal("1", profile.GetCurrentLevel(Manager.GameConfig, "mpGeneratorLevel").LevelNum);
+		Assert.Equal("-1", profile.GetCurrentLevel(Manager.ItemConfig, "P01").LevelNum);
 		Assert.Equal(3, profile.BeforeGameItemQty["P01"]);
 		Assert.Equal(2, profile.InGameItemQty["I02"]);
 
@@ -133,16 +133,16 @@ public class GameServicesTests
 		Assert.Equal(10, upgrades.Purchase(BuyUnit.Gems, 0));
 		profile.Coins = 499;
 		Assert.False(upgrades.Upgrade(PurchaseType.Unit, army, "U02"));
-		Assert.Equal("-1", profile.GetCurrectLevel(army, "U02").LevelNum);
+		Assert.Equal("-1", profile.GetCurrentLevel(army, "U02").LevelNum);
 		profile.Coins = 600;
 		Assert.True(upgrades.Upgrade(PurchaseType.Unit, army, "U02"));
 		Assert.Equal(100, profile.Coins);
-		Assert.Equal("1", UserProfile.LoadUserProfile("Hero1").GetCurrectLevel(army, "U02").LevelNum);
+		Assert.Equal("1", UserProfile.LoadUserProfile("Hero1").GetCurrentLevel(army, "U02").LevelNum);
 
 		Assert.True(upgrades.Upgrade(PurchaseType.Unit, army, "U01"));
 		Assert.Equal(0, profile.Coins);
 		Assert.False(upgrades.Upgrade(PurchaseType.Unit, army, "U01"));
-		Assert.Equal("2", profile.GetCurrectLevel(army, "U01").LevelNum);
+		Assert.Equal("2", profile.GetCurrentLevel(army, "U01").LevelNum);
 
 		profile.Gems = 10;
 		Assert.True(upgrades.Upgrade(PurchaseType.Unit, army, "U03"));
@@ -169,7 +169,7 @@ public class GameServicesTests
 		Assert.False(upgrades.AutoUnlock(PurchaseType.Unit, army, army.GetDefinitionByInternalKey("U02")));
 		Profile.AllArmyLevel["U01"] = army.GetSpecificLevel("U01", 2);
 		Assert.True(upgrades.AutoUnlock(PurchaseType.Unit, army, bonded));
-		Assert.Equal("1", Profile.GetCurrectLevel(army, "U04").LevelNum);
+		Assert.Equal("1", Profile.GetCurrentLevel(army, "U04").LevelNum);
 		Assert.False(upgrades.AutoUnlock(PurchaseType.Unit, army, bonded));
 	}
 

@@ -194,7 +194,7 @@ public class UpgradeScreenTests
 	public void Buttons_FreeUnitUnlocksAtOnceFromItsStage()
 	{
 		Screen s = Open(UpgradeTab.Support, p => p.CurrentStage = 4);	// the Creature tab starts before the Support tab it refreshes
-		Assert.Equal("1", Manager.UserProfileManager.GetSelectedProfile().GetCurrectLevel(Manager.ArmyUnitConfig, "U04").LevelNum);
+		Assert.Equal("1", Manager.UserProfileManager.GetSelectedProfile().GetCurrentLevel(Manager.ArmyUnitConfig, "U04").LevelNum);
 		Assert.False(Button(s, "Unit_U04").IsLocked);
 		Assert.False(Button(s, "Unit_U04").gameObject.activeInHierarchy);
 	}

@@ -9,10 +9,10 @@ public class UIFollowTarget : MonoBehaviour
 
 	void Update()
 	{
-		UpdatePosititon();
+		UpdatePosition();
 	}
 
-	public void UpdatePosititon()
+	public void UpdatePosition()
 	{
 		if (target == null || gameCamera == null || uiCamera == null) return;
 		// Both cameras fill the screen, so screen space is common to them.

@@ -18,7 +18,7 @@ namespace HutongGames.PlayMaker.Actions
 		public FsmEvent sendEvent;
 
 		private Character character;
-        private SkeletonAnimation charAniamtion;
+        private SkeletonAnimation charAnimation;
 
 		public override void Reset()
 		{

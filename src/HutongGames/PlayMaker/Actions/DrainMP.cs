@@ -24,7 +24,7 @@ namespace HutongGames.PlayMaker.Actions
         [Tooltip("Event to swap floor.")]
         public FsmEvent sendSwapFloorEvent;
 
-        private MPGenerator mpGenerater;
+        private MPGenerator mpGenerator;
 
         private EnvManager envManager;
         private UnitManager unitManager;
@@ -74,14 +74,14 @@ namespace HutongGames.PlayMaker.Actions
             if (level.AttributeMap.Contains(KEY_DRAIN_MP))
                 drainMPPercentage = float.Parse((string)level.AttributeMap[KEY_DRAIN_MP], CultureInfo.InvariantCulture);
 
-            if(mpGenerater == null)
+            if(mpGenerator == null)
             {
                 GameObject gameCore = GameObject.Find("GameCore");
                 if (gameCore != null)
                 {
                     envManager = gameCore.GetComponent<EnvManager>();
                     unitManager = gameCore.GetComponent<UnitManager>();
-                    mpGenerater = gameCore.GetComponent<MPGenerator>();
+                    mpGenerator = gameCore.GetComponent<MPGenerator>();
                 }
             }
 
