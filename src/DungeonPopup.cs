@@ -4,7 +4,7 @@ using System.Collections;
 public class DungeonPopup : BasicPopup
 {	
 	private const string KEY_BUY_UNIT = "buyUnit";
-	private const string KEY_UPGRADE_PRICE = "unlockPrice";
+	private const string KEY_UNLOCK_PRICE = "unlockPrice";
 	
 	[SerializeField]
 	private TweenScale			animationObject;
@@ -48,8 +48,8 @@ public class DungeonPopup : BasicPopup
 	public override void SetupUI(Hashtable pAttributeHash)
 	{
 		base.SetupUI(pAttributeHash);
-		if (pAttributeHash.ContainsKey(KEY_UPGRADE_PRICE)) {
-			unlockPrice = int.Parse(pAttributeHash[KEY_UPGRADE_PRICE].ToString());
+		if (pAttributeHash.ContainsKey(KEY_UNLOCK_PRICE)) {
+			unlockPrice = int.Parse(pAttributeHash[KEY_UNLOCK_PRICE].ToString());
 		}
 		if (pAttributeHash.ContainsKey(KEY_BUY_UNIT)) {
 			buyUnit = (BuyUnit)System.Enum.Parse(typeof(BuyUnit), pAttributeHash[KEY_BUY_UNIT].ToString());

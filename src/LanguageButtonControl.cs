@@ -7,7 +7,7 @@ public class LanguageButtonControl : MonoBehaviour
 	[SerializeField]
 	private UISprite						currentLangBar;
 	
-	private Color red = new Color(241.0f/256.0f, 53.0f/256.0f, 232.0f/256.0f);
+	private Color highlightColor = new Color(241.0f/256.0f, 53.0f/256.0f, 232.0f/256.0f);
 	
 	private void OnEnable()
 	{
@@ -28,7 +28,7 @@ public class LanguageButtonControl : MonoBehaviour
 				if (Manager.UserProfileManager.CurrentLanguage == (GameLanguage)index) {
 					currentLangBar.cachedTransform.localPosition = langButtonDispatchers[index].transform.localPosition;
 					if (langLabel != null) {
-						langLabel.color = red;
+						langLabel.color = highlightColor;
 					}
 				}
 			} else {

@@ -556,14 +556,14 @@ public class MapPanel : MonoBehaviour
                 point.collider.enabled = false;
                 point.lable.enabled = true;  
                 point.target.alpha = ( dungeonLevel*20 + i ) >= userProfile.LastMapPoint ? 0f : 1f; //transparent over user's progress
-                string postionXYString = dungeonStagePointDefinition.AttributeMap[(i+1).ToString()] as string;              
+                string positionXYString = dungeonStagePointDefinition.AttributeMap[(i+1).ToString()] as string;              
 
-                if (string.IsNullOrEmpty(postionXYString))
+                if (string.IsNullOrEmpty(positionXYString))
                 {
                     continue;
                 }
 
-                string[] values = postionXYString.Split(',');
+                string[] values = positionXYString.Split(',');
                 if (values.Length == 2)
                 {
                     point.transform.localPosition = new Vector3(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), 0);
@@ -744,9 +744,9 @@ public class MapPanel : MonoBehaviour
         for (int di = 0; di < totalDungeon; di++)
         {            
 
-            Definition D = Manager.DungeonConfig.getDungeonSetting(di+1);
+            Definition dungeonDef = Manager.DungeonConfig.getDungeonSetting(di+1);
 
-            Definition levelConfig = (Definition)D.ChildObjectMap["levelConfig"];
+            Definition levelConfig = (Definition)dungeonDef.ChildObjectMap["levelConfig"];
 
             if (levelConfig != null)
             {

@@ -243,11 +243,11 @@ public class PopupManager : MonoBehaviour
 		
 		if(popupSequence.Count < 1 ||popupListSequence.Count < 1) return false;
 		
-		int __ticket = popupListSequence[popupListSequence.Count -1];
+		int ticket = popupListSequence[popupListSequence.Count -1];
 		
-		if(popupSequence.ContainsKey(__ticket))
+		if(popupSequence.ContainsKey(ticket))
 		{
-			HidePopup(__ticket);
+			HidePopup(ticket);
 			return true;	
 		}
 		return false;
@@ -304,11 +304,11 @@ public class PopupManager : MonoBehaviour
 		
 		if(popupSequence.Count < 1 ||popupListSequence.Count < 1) return false;
 		
-		int __ticket = popupListSequence[popupListSequence.Count -1];
+		int ticket = popupListSequence[popupListSequence.Count -1];
 		
-		if(popupSequence.ContainsKey(__ticket))
+		if(popupSequence.ContainsKey(ticket))
 		{
-			BasicPopup pc = popupSequence[__ticket];
+			BasicPopup pc = popupSequence[ticket];
 			return pc.HandleBackButtonDown();
 		}
 		return false;

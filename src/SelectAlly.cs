@@ -17,9 +17,9 @@ public class SelectAlly : SelectPanel
 		UserProfileManager profileManager = Manager.UserProfileManager;
 		selectButtons = new List<SelectButton>();
 		
-		GameObject temp_HolyKnight;
-		Definition temp_HolyKnightDef;
-		SelectButton temp_SelectButton;
+		GameObject newButton;
+		Definition unitDef;
+		SelectButton selectButton;
 		
 		Dictionary<string, ObjectLevelDefinition> userLevels = new Dictionary<string, ObjectLevelDefinition>(profileManager.GetSelectedProfile().AllArmyLevel);
 		Configuration config = Manager.ArmyUnitConfig;
@@ -27,32 +27,32 @@ public class SelectAlly : SelectPanel
 		{
 			if(kvp.Value.LevelNum != "-1" && Manager.ArmyUnitConfig.IsUnitKey(kvp.Key))
 			{
-				temp_HolyKnightDef = config.GetDefinitionByInternalKey(kvp.Key);
-					temp_HolyKnight = (GameObject)Instantiate(selectButtonObject);
-					temp_HolyKnight.transform.parent = this.transform;
-					temp_HolyKnight.transform.localScale = Vector3.one;
-					temp_SelectButton = temp_HolyKnight.GetComponentInChildren<SelectButton>();
-					temp_SelectButton.pressHandler = new SelectButton.PressHandler (SelectButtonPressed);
-					temp_SelectButton.SetupButton(temp_HolyKnightDef);
+				unitDef = config.GetDefinitionByInternalKey(kvp.Key);
+					newButton = (GameObject)Instantiate(selectButtonObject);
+					newButton.transform.parent = this.transform;
+					newButton.transform.localScale = Vector3.one;
+					selectButton = newButton.GetComponentInChildren<SelectButton>();
+					selectButton.pressHandler = new SelectButton.PressHandler (SelectButtonPressed);
+					selectButton.SetupButton(unitDef);
 
-					temp_SelectButton.Labels[0].text = kvp.Value.GetAttributeValue("maxLife");
+					selectButton.Labels[0].text = kvp.Value.GetAttributeValue("maxLife");
 					if (kvp.Value.GetAttributeValue("attackDamage") != null)
 					{
-						temp_SelectButton.Labels[1].text = kvp.Value.GetAttributeValue("attackDamage");
+						selectButton.Labels[1].text = kvp.Value.GetAttributeValue("attackDamage");
 					}
 					else if (kvp.Value.GetAttributeValue("rangeAtkDamage") != null)
 					{
-						temp_SelectButton.Labels[1].text = kvp.Value.GetAttributeValue("rangeAtkDamage");
+						selectButton.Labels[1].text = kvp.Value.GetAttributeValue("rangeAtkDamage");
 					}
 					else if (kvp.Value.GetAttributeValue("rangeHeal") != null)
 					{
-						temp_SelectButton.AttributeIcon.spriteName = KEY_SPRITE_NAME_HEAL;
-						temp_SelectButton.Labels[1].text = kvp.Value.GetAttributeValue("rangeHeal");
+						selectButton.AttributeIcon.spriteName = KEY_SPRITE_NAME_HEAL;
+						selectButton.Labels[1].text = kvp.Value.GetAttributeValue("rangeHeal");
 					}
 
-					temp_SelectButton.Labels[2].text = temp_HolyKnightDef.GetAttributeValue("requireMP");
+					selectButton.Labels[2].text = unitDef.GetAttributeValue("requireMP");
 
-					selectButtons.Add(temp_SelectButton);
+					selectButtons.Add(selectButton);
 			}
 		}	
 		gameObject.GetComponent<UITable>().Reposition();
@@ -64,42 +64,42 @@ public class SelectAlly : SelectPanel
 	public override void Refresh()
 	{
 		//Preventing last input bleeding
-		int button_layer = 2;
+		int buttonLayer = 2;
 		if(uiTabHost.CurrentTab != null && uiTabHost.CurrentTab.Panel.name == "Ally")
 		{
-			button_layer = LayerMask.NameToLayer("UI");
+			buttonLayer = LayerMask.NameToLayer("UI");
 		}
 		
-		foreach(SelectButton temp_selectButton in selectButtons)
+		foreach(SelectButton selectButton in selectButtons)
 		{
-			temp_selectButton.gameObject.layer = button_layer;
+			selectButton.gameObject.layer = buttonLayer;
 			
-			if(temp_selectButton.inSlot == true)
+			if(selectButton.inSlot == true)
 			{
-				temp_selectButton.LockButton(true);
+				selectButton.LockButton(true);
 			}
 			else
 			{
-				temp_selectButton.LockButton(false);
+				selectButton.LockButton(false);
 			}
 		}
 	}
 
 	public void LockAllButton(bool isLock)
 	{
-		foreach(SelectButton temp_selectButton in selectButtons)
+		foreach(SelectButton selectButton in selectButtons)
 		{
-			temp_selectButton.LockButton(isLock);
+			selectButton.LockButton(isLock);
 		}
 	}
 	
 	public SelectButton GetSelectedItemByKey(string itemKey)
 	{
-		foreach(SelectButton temp_selectButton in selectButtons)
+		foreach(SelectButton selectButton in selectButtons)
 		{
-			if(temp_selectButton.Def.Key == itemKey)
+			if(selectButton.Def.Key == itemKey)
 			{
-				return temp_selectButton;
+				return selectButton;
 			}
 		}
 		return null;

@@ -36,15 +36,15 @@ public class SelectSkill : SelectPanel
                 selectButton.pressHandler = SelectButtonPressed;
                 selectButton.SetupButton(skillDef);
                 selectButton.SetupButton(skillDef);
-                float si = 0.0f;
+                float attackDamage = 0.0f;
                 for(int i = 0; i < Manager.SpConfig.KEY_ATTACK_DAMAGE.Length; i++)
                 {
                     if(mapSkill[key].HasAttribute(Manager.SpConfig.KEY_ATTACK_DAMAGE[i]))
                     {
-                        si += float.Parse(mapSkill[key].GetAttributeValue(Manager.SpConfig.KEY_ATTACK_DAMAGE[i]), CultureInfo.InvariantCulture) * float.Parse(skillDef.GetAttributeValue(Manager.SpConfig.KEY_ATTACK_HIT_COUNT[i]), CultureInfo.InvariantCulture);
+                        attackDamage += float.Parse(mapSkill[key].GetAttributeValue(Manager.SpConfig.KEY_ATTACK_DAMAGE[i]), CultureInfo.InvariantCulture) * float.Parse(skillDef.GetAttributeValue(Manager.SpConfig.KEY_ATTACK_HIT_COUNT[i]), CultureInfo.InvariantCulture);
                     }
                 }
-                selectButton.Labels[0].text = si.ToString();
+                selectButton.Labels[0].text = attackDamage.ToString();
     
                 this.selectButtons.Add(selectButton);
             }

@@ -129,15 +129,15 @@ public class UpgradeAlliesButton : UpgradeButton {
 				Debug.Log("atkIcon upgradeIcon: "+def.GetAttributeValue("upgradeIcon"));
 				this.atkIconName =  def.GetAttributeValue("upgradeIcon");
 			}
-			string targets;
+			string maxLife;
 			if (currentLevel != -1) {
 				ObjectLevelDefinition level = config.GetSpecificLevel (def.Key, currentLevel);
-				targets = level.GetAttributeValue("maxLife");
-				if (targets == null) {
+				maxLife = level.GetAttributeValue("maxLife");
+				if (maxLife == null) {
 					healthEnable = false;
 					healthText = "---";
 				} else {
-					healthText = targets;
+					healthText = maxLife;
 				}
 
 				if (def.AttributeMap ["upgradeAttribute"] != null && level.GetAttributeValue ((string)def.AttributeMap ["upgradeAttribute"]) != null) {
@@ -154,8 +154,8 @@ public class UpgradeAlliesButton : UpgradeButton {
 				}
 			} else {
 				if (def.AttributeMap ["maxLife"] != null) {
-					targets = def.GetAttributeValue ("maxLife");
-					healthText = targets;
+					maxLife = def.GetAttributeValue ("maxLife");
+					healthText = maxLife;
 				} else {
 					healthEnable = false;
 					healthText = "---";
