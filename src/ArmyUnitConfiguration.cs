@@ -60,8 +60,6 @@ public class ArmyUnitConfiguration : Configuration, IConfiguration
 		enemyUnitList							= filterByAttributeMap(attribs);
 		attribs.Clear();
 		attribs.Add(KEY_UNIT_TYPE, Enum.GetName(typeof(UnitType), UnitType.Boss));
-		ArrayList	boss						= filterByAttributeMap(attribs);
-		
 		enemyUnitList.AddRange(filterByAttributeMap(attribs));
 		
 		DefinitionsLoaded = true;

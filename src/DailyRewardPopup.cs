@@ -12,7 +12,7 @@ public class DailyRewardPopup : BasicPopup
 	{
 		for(int i = 0; i < dailyRewardContentList.Length; i++)
 		{
-			bool highLight = Manager.DailyRewardManager.AwardGift > i ? true : false;
+			bool highLight = Manager.DailyRewardManager.AwardGift > i;
 		
 			Definition giftDef = Manager.GiftConfig.GetDefinitionByInternalKey((i+1).ToString());
 			dailyRewardContentList[i].SetupContent(giftDef, highLight);

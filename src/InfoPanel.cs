@@ -93,8 +93,7 @@ public class InfoPanel : MonoBehaviour {
 				{
 					break;
 				}
-				string key = null;
-				key = currentProfile.PreviewUnit[int.Parse(entry.Key.Substring(entry.Key.Length -1, 1)) - 1];
+				string key = currentProfile.PreviewUnit[unitIndex];
 				if(key == "E00")
 				{
 					continue;
@@ -186,9 +185,7 @@ public class InfoPanel : MonoBehaviour {
 	
 	string GetEnemyResourcePath(Definition unitDef)
 	{
-		string resPath = null;
-		resPath = "Prefabs/Creatures/Enemies/Units/" + unitDef.Key;
-		return resPath;
+		return "Prefabs/Creatures/Enemies/Units/" + unitDef.Key;
 	}
 	
 	public GameObject EnemySpawn(string spawnName, Definition unitDef, Vector3 position)

@@ -430,8 +430,6 @@ public class MapPanel : MonoBehaviour
 
     void ShowNewDungeonMessage()
     {
-        Localization loc = Localization.instance;
-
         if ( !comingSoon )
         {
             userProfile.UnlockNotificationDungeon = lastDungeon;
@@ -507,7 +505,6 @@ public class MapPanel : MonoBehaviour
 			break;   
 		case PopupResponse.Cancel:
 		case PopupResponse.Close:
-			UserProfile userProfile = userProfileMgr.GetSelectedProfile();
 			userProfileMgr.RatingPopupPercentage *= 0.5f;
 			if(userProfileMgr.RatingPopupPercentage < 0.25f)
 			{

@@ -84,7 +84,6 @@ public class PausePopup : BasicPopup
         public void onRestartPressed(GameObject go)
         {
                 Debug.Log("onRestartPressed");
-                Localization localize = Localization.instance;
                 if (isReady && isShowing)
                 {
                         Manager.PopupManager.ShowPopup(PopupType.Message, ConfirmRestart, Manager.PopupConfig.GetMessageSettingHash("restart"));
@@ -107,7 +106,6 @@ public class PausePopup : BasicPopup
         public void onExitPressed(GameObject go)
         {
                 Debug.Log("onExitPressed");
-                Localization localize = Localization.instance;
                 if (isReady && isShowing)
                 {
                         Manager.PopupManager.ShowPopup(PopupType.Message, ConfirmExit, Manager.PopupConfig.GetMessageSettingHash("exit"));

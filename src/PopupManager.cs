@@ -188,8 +188,7 @@ public class PopupManager : MonoBehaviour
 	
 	public int GetNewTicket(PopupType pType)
 	{
-		int newTicket = 0;
-		newTicket = (int) pType * 100;
+		int newTicket = (int) pType * 100;
 		newTicket += GetLastPopupZ();
 		return newTicket;
 	}

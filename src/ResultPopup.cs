@@ -144,7 +144,7 @@ public class ResultPopup : BasicPopup
                 if (pAttributeHash.ContainsKey(KEY_BATTLE_RESULT))
                 {
                         winLose = (PlayerWinLose)pAttributeHash[KEY_BATTLE_RESULT];
-                        if (((PlayerWinLose)pAttributeHash[KEY_BATTLE_RESULT]) == PlayerWinLose.Win)
+                        if (winLose == PlayerWinLose.Win)
                         {
                                 if (pAttributeHash.ContainsKey(KEY_PICKED_ITEM_ICONS))
                                 {
@@ -154,8 +154,7 @@ public class ResultPopup : BasicPopup
                                                 ResultItem resultItem = (ResultItem)Instantiate(iconPrefab);
                                                 resultItem.ItemIcon.spriteName = name;
                                                 resultItem.ItemIcon.MakePixelPerfect();
-                                                Transform t = resultItem.transform;
-                                                t.parent = itemTable.transform;
+                                                resultItem.transform.parent = itemTable.transform;
                                                 resultItem.gameObject.transform.localPosition = Vector3.zero;
                                                 resultItem.gameObject.transform.localScale = Vector3.one;
                                                 UIPanel panel = resultItem.GetComponent<UIPanel>();

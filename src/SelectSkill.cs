@@ -35,7 +35,6 @@ public class SelectSkill : SelectPanel
                 SelectButton selectButton = newButton.GetComponentInChildren<SelectButton>();
                 selectButton.pressHandler = SelectButtonPressed;
                 selectButton.SetupButton(skillDef);
-                selectButton.SetupButton(skillDef);
                 float attackDamage = 0.0f;
                 for(int i = 0; i < Manager.SpConfig.KEY_ATTACK_DAMAGE.Length; i++)
                 {

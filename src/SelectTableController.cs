@@ -77,7 +77,7 @@ public class SelectTableController : MonoBehaviour
         for (int c = 0; c < defList.Count; c++)
         {
             GameObject go = (GameObject)Instantiate(this.targetCellPrefab);
-            Transform cellTrans = go.gameObject.transform;
+            Transform cellTrans = go.transform;
             cellTrans.parent = this.itemTableTrans;
             cellTrans.localScale = Vector3.one;
             cellTrans.localPosition = Vector3.zero;

@@ -62,7 +62,7 @@ public class ShopPopup : BasicPopup
                 foreach (string keyName in packages)
                 {
                         newPackage = (ShopPackage)Instantiate(shopPackage);
-                        Transform t = newPackage.gameObject.transform;
+                        Transform t = newPackage.transform;
                         t.parent = package;
                         t.localScale = Vector3.one;
 					

@@ -285,8 +285,8 @@ public class UpgradePopup : BasicPopup
 		BuyUnit buyUnit = (BuyUnit)System.Enum.Parse(typeof(BuyUnit), buyUnitStr);
 
 		//Check available to buy
-		buyUnitIcon.spriteName = ((int)buyUnit == (int)BuyUnit.Coins) ? "icon_money" : "icon_gems";
-		int amt = ((int)buyUnit == (int)BuyUnit.Coins) ? Manager.UserProfileManager.GetSelectedProfile().Coins : Manager.UserProfileManager.GetSelectedProfile().Gems;
+		buyUnitIcon.spriteName = (buyUnit == BuyUnit.Coins) ? "icon_money" : "icon_gems";
+		int amt = (buyUnit == BuyUnit.Coins) ? Manager.UserProfileManager.GetSelectedProfile().Coins : Manager.UserProfileManager.GetSelectedProfile().Gems;
 
 		if(amt < float.Parse(infoLabels[(int)InfoLabel.Price].Text))
 		{

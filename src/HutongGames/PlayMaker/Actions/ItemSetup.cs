@@ -26,7 +26,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		    UserProfile profile = profileManager.GetSelectedProfile();
 		    GamePlayMode gamePlayMode = profile.GameMode;
-            List<string> itemKeys = profile.SlotItemKey[(gamePlayMode==default(GamePlayMode)) ? 0 : 1];
+            List<string> itemKeys = profile.SlotItemKey[(gamePlayMode==GamePlayMode.PVE) ? 0 : 1];
 
             Array.Sort(buttons);
             for (int i=0; i<buttons.Length; i++) {
