@@ -133,7 +133,7 @@ public class PopupManager : MonoBehaviour
 		}
 		
 		if(pReceiver != null) {
-			pAttributeHash.Add("PopupHandler", pReceiver);	
+			pAttributeHash.Add(BasicPopup.ATTKEY_POPUP_HANDLER, pReceiver);	
 		}
 	
 		return ShowPopup(pAttributeHash);
@@ -166,7 +166,7 @@ public class PopupManager : MonoBehaviour
 		{
 			isPopping = true;
 			
-			pAttributeHash.Add("PopupShowTicket",ticket);
+			pAttributeHash.Add(BasicPopup.ATTKEY_POPUP_SHOW_TICKET,ticket);
 
 			BasicPopup pc = (BasicPopup) GameObject.Instantiate( popupPrefabs[(int)type] );
 			Radical.SetParent(pc.gameObject, popupCam.gameObject);
