@@ -130,13 +130,13 @@ public class Configuration : MonoBehaviour
 
 		foreach (string intKey in cObjMap.Keys)
         {			
-            int tempid = ((Definition)cObjMap[intKey]).Id;
+            int defId = ((Definition)cObjMap[intKey]).Id;
 
-            Assertion.Assert(intKey != null && tempid != -1, "internalKey or id not found, ");
+            Assertion.Assert(intKey != null && defId != -1, "internalKey or id not found, ");
 			
 			if(keyMap.Count == 0)
 			{
-			 	sortList.Add(intKey, tempid);
+			 	sortList.Add(intKey, defId);
 			}
 			else
 			{
@@ -168,17 +168,17 @@ public class Configuration : MonoBehaviour
 				
 				if (!sortList.ContainsKey(intKey) && flag)
 				{
-				    sortList.Add(intKey, tempid);
+				    sortList.Add(intKey, defId);
 				}
 			}
 		
 		}
-		var key_sorted = from e in sortList.Keys
+		var sortedKeys = from e in sortList.Keys
 						 orderby sortList[e] ascending
 						 select e;
-		foreach (string final in key_sorted)
+		foreach (string sortedKey in sortedKeys)
 		{
-			listedDefs.Add(GetDefinitionByInternalKey(final));
+			listedDefs.Add(GetDefinitionByInternalKey(sortedKey));
 			
 		}
 		return listedDefs;
